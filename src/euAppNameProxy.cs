@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class euAppNameProxy : MonoBehaviour {
+    public string appname;
+    public bool RefreshApp;
+
+    /// <summary>
+    /// Passes the name and refresh flag on to the app manager.
+    /// </summary>
+    public void ChangeAppname() {
+        AppMan.I.SetAppname(appname,RefreshApp);
+    }
+}
