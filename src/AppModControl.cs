@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq;
+using ZENLALIO;
 
 public class AppModControl : MonoBehaviour
 {
@@ -136,7 +137,7 @@ public class AppModControl : MonoBehaviour
 		}
 		else if(appmod == mStaticVar.AppMod.PP)
 		{
-			CameraModControl.I.ToPPosCam();
+			CameraModControl.I.ToPPosCam(false);
 		}
 		
 		// The mode is recorded only if it differs, ignor is false and it was not blocked above.
@@ -184,13 +185,13 @@ public class AppModControl : MonoBehaviour
 		
 		// This tests NowAppMod, which was already updated above, but the hint counters use the
 		// requested appmod.
-		if(mStaticVar.NowAppMod == mStaticVar.AppMod.PP  || (mStaticVar.NowAppMod == mStaticVar.AppMod.P && mStaticVar.NowARObjKind == mStaticVar.ARObjKind.ULaugh))
+		if(mStaticVar.NowAppMod == mStaticVar.AppMod.PP  || (mStaticVar.NowAppMod == mStaticVar.AppMod.P && mStaticVar.NowARObjKind == mStaticVar.ARObjectKind.bundle3D))
 		{
 			if(euUIControl.I != null)
 				euUIControl.I.ShowToLcam();
 			MessageInfo(appmod);			
 		}		
-		else if(mStaticVar.NowAppMod == 0 && mStaticVar.NowARObjKind == mStaticVar.ARObjKind.ULaugh)
+		else if(mStaticVar.NowAppMod == 0 && mStaticVar.NowARObjKind == mStaticVar.ARObjectKind.bundle3D)
 		{
 			if(euUIControl.I != null)
 				euUIControl.I.ShowToFullView();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using EU.Utils;
+using ZENLALIO.Utils;
 using ZENLALIO.VO;
 
 public class FirstLoadUI : MonoBehaviour {

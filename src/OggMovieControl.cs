@@ -4,7 +4,7 @@ using System.Collections;
 using System.IO;
 using MMT;
 using ZENLALIO.VO;
-using EU.Utils;
+using ZENLALIO.Utils;
 
 public class OggMovieControl : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using ZENLALIO;
-using EU.Utils;
+using ZENLALIO.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using ZENLALIO;
-using EU.Utils;
+using ZENLALIO.Utils;
 using UnityEngine;
 
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using ZENLALIO;
 
 public class UniWebControl : MonoBehaviour
 {
@@ -373,15 +374,15 @@ public class UniWebControl : MonoBehaviour
         {
             if (message.args["xscanmode"] == "qr")
             {
-                UIScanModeControl.I.ToQr();
+                ScanModControl.I.ToQROnly();
             }
             else if (message.args["xscanmode"] == "bar")
             {
-                UIScanModeControl.I.ToBar();
+                ScanModControl.I.ToBarOnly();
             }
             else if (message.args["xscanmode"] == "pic")
             {
-                UIScanModeControl.I.ToPic();
+                ScanModControl.I.ToPicOnly();
             }
         }
 
@@ -538,7 +539,7 @@ public class UniWebControl : MonoBehaviour
             if (mod)
             {
                 CloseWeb(true);
-                AppModControl.I.ChangeAppModTo(m == mStaticVar.AppMod.nullM ? mStaticVar.AppMod.DrawLine : m, false, false);
+                AppModControl.I.ChangeAppModTo(m == mStaticVar.AppMod.nullM ? mStaticVar.AppMod.Scan : m, false, false);
             }
             else
             {

@@ -3,7 +3,8 @@ using System.Collections;
 using System;
 using com.google.zxing.common;
 
-using EU.Utils;
+using ZENLALIO.Utils;
+using ZENLALIO;
 
 		/// <summary>
 		/// Grabs a grayscale camera frame and decodes it with ZXing off the main thread. Only one
@@ -39,16 +40,16 @@ using EU.Utils;
 				if(vuforia == null)
 					return;
 				
-				// Scanning runs only for frame-marker tracking in TT or None app mode, or in Scan
-				// mode with scan mode None, BarOnly or QROnly.
-				if(mStaticVar.NowAppMod == mStaticVar.AppMod.TT || mStaticVar.NowAppMod == mStaticVar.AppMod.None)
+				// Scanning runs only for frame-marker tracking in TT or A app mode, or in Scan
+				// mode with scan mode All, BarOnly or QROnly.
+				if(mStaticVar.NowAppMod == mStaticVar.AppMod.TT || mStaticVar.NowAppMod == mStaticVar.AppMod.A)
 				{
 					if(mStaticVar.NowTrackingMod == mStaticVar.TrackingMod.FrameMarker)
 						check = true;
 				}
 				else if(mStaticVar.NowAppMod == mStaticVar.AppMod.Scan)
 				{
-					if(!(mStaticVar.NowScanMod == mStaticVar.ScanMod.None || mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly || mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly))
+					if(!(mStaticVar.NowScanMod == mStaticVar.ScanMod.All || mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly || mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly))
 					{
 						return;
 					}
@@ -94,14 +95,14 @@ using EU.Utils;
 									// queued back to the main thread.
 									Loom.QueueOnMainThread(()=>{
 										// QROnly sends any format through the QR branch and
-										// BarOnly through the barcode branch; only in None mode
+										// BarOnly through the barcode branch; only in All mode
 										// does the format decide.
-										if((data.BarcodeFormat == com.google.zxing.BarcodeFormat.QR_CODE && mStaticVar.NowScanMod == mStaticVar.ScanMod.None) || mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly)
+										if((data.BarcodeFormat == com.google.zxing.BarcodeFormat.QR_CODE && mStaticVar.NowScanMod == mStaticVar.ScanMod.All) || mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly)
 										{
 											UnityEngine.Debug.LogWarning("ScannedQRCode: " + data.Text);
 											Scaned(data.Text,true);
 										}
-										if((data.BarcodeFormat != com.google.zxing.BarcodeFormat.QR_CODE && mStaticVar.NowScanMod == mStaticVar.ScanMod.None) || mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly)
+										if((data.BarcodeFormat != com.google.zxing.BarcodeFormat.QR_CODE && mStaticVar.NowScanMod == mStaticVar.ScanMod.All) || mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly)
 										{
 											UnityEngine.Debug.LogWarning("ScannedBarCode :" + data.Text);
 											Scaned(data.Text,false);
@@ -143,8 +144,8 @@ using EU.Utils;
 				// lastinfo or force is set; lastinfo starts as "x".
 				if(code !=lastinfo || force)
 				{
-					// In app mode None only QR codes are acted on.
-					if(mStaticVar.NowAppMod != mStaticVar.AppMod.None || (mStaticVar.NowAppMod == mStaticVar.AppMod.None && isQR) || force)
+					// In app mode A only QR codes are acted on.
+					if(mStaticVar.NowAppMod != mStaticVar.AppMod.A || (mStaticVar.NowAppMod == mStaticVar.AppMod.A && isQR) || force)
 					{
 						// Forced scans leave lastinfo alone, so they don't block a later normal
 						// scan of the same code.
@@ -158,10 +159,10 @@ using EU.Utils;
 						if(!isQR)
 						{
 							
-							if((mStaticVar.NowScanMod == mStaticVar.ScanMod.None)|| mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly)
+							if((mStaticVar.NowScanMod == mStaticVar.ScanMod.All)|| mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly)
 							{
 								AudioControl.I.mPlayOneShot(AudioControl.I.ding_BAR);
-								AppMan.I.LoadAsset("barcode" ,code);
+								AppMan.I.LoadAsset("barcode" ,code,(int)TargetEntry.Enter_Scan);
 							}else{
 								witdecode();
 							}
@@ -170,7 +171,7 @@ using EU.Utils;
 						else 
 						{
 							bool providAudio = true;
-							if((mStaticVar.NowScanMod == mStaticVar.ScanMod.None)|| mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly)
+							if((mStaticVar.NowScanMod == mStaticVar.ScanMod.All)|| mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly)
 							{
 								if(code.StartsWith("http"))
 								{
@@ -191,17 +192,17 @@ using EU.Utils;
 									// xhash, xdex.
 									if(message.args.ContainsKey("xname"))
 									{
-										AppMan.I.LoadAsset("qrcode" ,message.args["xname"]);							
+										AppMan.I.LoadAsset("qrcode" ,message.args["xname"],(int)TargetEntry.Enter_Scan);							
 										isAsset = true;
 									}
 									else if(message.args.ContainsKey("xhash"))
 									{
-										AppMan.I.LoadAsset("hash" ,message.args["xhash"]);							
+										AppMan.I.LoadAsset("hash" ,message.args["xhash"],(int)TargetEntry.Enter_Scan);							
 										isAsset = true;
 									}
 									else if(message.args.ContainsKey("xdex"))
 									{
-										AppMan.I.LoadAsset("dex" ,message.args["xdex"]);							
+										AppMan.I.LoadAsset("dex" ,message.args["xdex"],(int)TargetEntry.Enter_Scan);							
 										isAsset = true;
 									}								
 									if(message.args.ContainsKey("xorient"))
@@ -252,10 +253,10 @@ using EU.Utils;
 											string[] parase = code.Split (new char[]{'='});
 											hasLoadAsset = true;
 											if (parase [0] == "xname") {
-												AppMan.I.LoadAsset("qrcode" ,parase[1]);
+												AppMan.I.LoadAsset("qrcode" ,parase[1],(int)TargetEntry.Enter_Scan);
 											}else
 											{
-												AppMan.I.LoadAsset("" + parase [0].Substring (1, parase [0].Length - 1),parase[1]);
+												AppMan.I.LoadAsset("" + parase [0].Substring (1, parase [0].Length - 1),parase[1],(int)TargetEntry.Enter_Scan);
 											}
 											Debug.LogError ("二维码加载" + "  " + parase [0].Substring (1, parase [0].Length - 1) + "=" + parase [1]);
 										}

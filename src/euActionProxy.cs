@@ -19,8 +19,8 @@ public class euActionProxy : MonoBehaviour {
 	}
 
 	void doAction(mStaticVar.EUACTION act) {
-		// An asset_loadtoken component reacts to every action.
-		if (act == euaction || euaction == mStaticVar.EUACTION.asset_loadtoken)
+		// An All component reacts to every action.
+		if (act == euaction || euaction == mStaticVar.EUACTION.All)
 		{
 			doaction.Invoke();
 		}

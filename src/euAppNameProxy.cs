@@ -1,4 +1,5 @@
 using UnityEngine;
+using ZENLALIO;
 
 public class euAppNameProxy : MonoBehaviour {
     public string appname;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using ZENLALIO.Assets;
+using ZENLALIO;
 
 public class euAssetsProxy : MonoBehaviour {
 	public bool addobj = false;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using ZENLALIO.Assets;
+using ZENLALIO;
 
 public class euMessageProxy : MonoBehaviour {
     public UnityEvent messageButtonAction;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.Events;
 using System;
+using ZENLALIO;
 
 /// <summary>
 /// UIOBJ控制 V2

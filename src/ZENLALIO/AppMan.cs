@@ -5,12 +5,11 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using EU.DataBase;
+using ZENLALIO.DataBase;
 using ZENLALIO.VO;
 using ZENLALIO.Assets;
 using ZENLALIO.Assets.Operates;
-using EU.Struct;
-using EU.Utils;
+using ZENLALIO.Utils;
 
 
 namespace ZENLALIO

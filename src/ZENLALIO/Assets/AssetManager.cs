@@ -7,11 +7,8 @@ using System.Security.Cryptography;
 
 using ZENLALIO;
 using ZENLALIO.Utils;
-using ZENLALIO.Const;
 using ZENLALIO.VO;
-using ZENLALIO.EGP;
 using ZENLALIO.DataBase;
-using ZENLALIO.Services;
 using ZENLALIO.Assets.Operates;
 
 using Boomlagoon.JSON;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SimpleSQL;
-using EU.Utils;
+using ZENLALIO.Utils;
 using ZENLALIO.Assets;
 using Boomlagoon.JSON;
 using ZENLALIO.Assets.Operates;

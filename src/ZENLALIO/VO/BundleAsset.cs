@@ -4,7 +4,7 @@ using ZENLALIO.Assets;
 using ZENLALIO.Assets.Operates;
 using ZENLALIO.VO.Attributes;
 using Boomlagoon.JSON;
-using EU.Utils;
+using ZENLALIO.Utils;
 
 namespace ZENLALIO.VO
 {

@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using ZENLALIO.VO.Attributes;
 using Boomlagoon.JSON;
-using EU.Utils;
+using ZENLALIO.Utils;
+using ZENLALIO.Assets.Operates;
 
 
 namespace ZENLALIO.VO

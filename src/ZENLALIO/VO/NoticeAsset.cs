@@ -1,5 +1,5 @@
 using ZENLALIO.Assets.Operates;
-using EU.Utils;
+using ZENLALIO.Utils;
 using ZENLALIO.VO.Attributes;
 using Boomlagoon.JSON;
 

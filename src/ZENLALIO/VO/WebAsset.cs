@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 using Boomlagoon.JSON;
-using EU.Utils;
+using ZENLALIO.Utils;
+using ZENLALIO.Assets.Operates;
 using ZENLALIO.VO.Attributes;
 
 namespace ZENLALIO.VO

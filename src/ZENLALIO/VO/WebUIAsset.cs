@@ -1,5 +1,6 @@
 using Boomlagoon.JSON;
-using EU.Utils;
+using ZENLALIO.Utils;
+using ZENLALIO.Assets.Operates;
 
 namespace ZENLALIO.VO
 {

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ZENLALIO;
-using ZENLALIO.Const;
 using ZENLALIO.DataBase;
-using ZENLALIO.Services;
 using ZENLALIO.Utils;
 using ZENLALIO.VO;
 

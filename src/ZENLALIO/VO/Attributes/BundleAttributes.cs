@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Boomlagoon.JSON;
-using EU.Utils;
+using ZENLALIO.Utils;
 
 namespace ZENLALIO.VO.Attributes
 {

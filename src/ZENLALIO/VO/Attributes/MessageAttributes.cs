@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Boomlagoon.JSON;
 using UnityEngine;
-using EU.Utils;
+using ZENLALIO.Utils;
 
 namespace ZENLALIO.VO.Attributes
 {

@@ -1,0 +1,72 @@
+// The start: does the host program's part (Unity would load the scene and run the player loop).
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	// Example.exe [gateway URL] [data folder]; commands on stdin, one a line (see README).
+	public static int Main(string[] args)
+	{
+		string gateway = args.Length > 0 ? args[0] : "http://127.0.0.1:8765/gateway";
+		Host.DataPath = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "ar-app-data");
+		Directory.CreateDirectory(Host.DataPath);
+		Scene.Build(gateway);
+		Host.RunFrames(2);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (!Run(line.Trim())) break;
+		}
+		Application.Quit();
+		return 0;
+	}
+
+	/// <summary>Runs one command of the start's command language; false on quit.</summary>
+	public static bool Run(string line)
+	{
+		string[] w = line.Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return true;
+		switch (w[0])
+		{
+			case "quit": return false;
+			case "frames": Host.RunFrames(int.Parse(w[1])); break;
+			case "wait": Host.RunSeconds(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "send":
+				GameObject target = GameObject.Find(w[1]);
+				if (target == null) Console.WriteLine("no object " + w[1]);
+				else if (w.Length > 3) target.SendMessage(w[2], w[3]);
+				else target.SendMessage(w[2]);
+				Host.RunFrames(1);
+				break;
+			case "camera":
+				if (w[1] == "none") Vuforia.CameraDevice.Instance.SetFrame(null, 0, 0);
+				else Vuforia.CameraDevice.Instance.LoadFrame(w[1]);
+				break;
+			case "track":
+				GameObject tracked = GameObject.Find(w[1]);
+				tracked.GetComponent<Vuforia.TrackableBehaviour>().SetStatus(w[2] == "found" ? Vuforia.TrackableBehaviour.Status.TRACKED : Vuforia.TrackableBehaviour.Status.NOT_FOUND);
+				Host.RunFrames(1);
+				break;
+			case "web":
+				if (UniWebView.Current == null) Console.WriteLine("no web view");
+				else UniWebView.Current.ReceiveMessage(line.Substring(4).Trim());
+				Host.RunFrames(1);
+				break;
+			case "show":
+				Show(w[1]);
+				break;
+			default: Console.WriteLine("unknown command: " + w[0]); break;
+		}
+		return true;
+	}
+
+	static void Show(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		foreach (GameObject any in Host.AllObjects) if (go == null && any.name == name) go = any;
+		if (go == null) { Console.WriteLine(name + ": not found"); return; }
+		var text = go.GetComponentInChildren<UnityEngine.UI.Text>(true);
+		Console.WriteLine(name + ": active=" + go.activeInHierarchy + " position=" + go.transform.position + (text != null ? " text=" + text.text : ""));
+	}
+}

@@ -1,0 +1,194 @@
+// The start's scene: the GameObjects, components and Inspector values a Unity scene file would hold.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using ZENLALIO;
+using ZENLALIO.Assets;
+using ZENLALIO.Assets.Operates;
+
+public static class Scene
+{
+	public const string StartName = "demo";
+	public const string Version = "1.0";
+
+	static GameObject Make(string name, Transform parent = null, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent);
+		go.SetActive(active);
+		return go;
+	}
+
+	static T Add<T>(string name, Transform parent = null) where T : Component
+	{
+		return Make(name, parent).AddComponent<T>();
+	}
+
+	static Text Label(string name, Transform parent, bool active = true)
+	{
+		GameObject go = Make(name, parent, active);
+		return go.AddComponent<Text>();
+	}
+
+	/// <summary>Builds the scene; the components wake as they are added, and start on the first frame.</summary>
+	public static void Build(string gateway)
+	{
+		UnityPlugin.Register();
+
+		// Cameras: the main camera rides on a rig that the L and P controllers move.
+		Transform rig = Make("CameraRig").transform;
+		GameObject mainCam = Make("Main Camera", rig);
+		mainCam.tag = "MainCamera";
+		mainCam.AddComponent<Camera>();
+
+		Transform lRoot = Make("L_CameraRoot").transform;
+		Transform lFix = Make("L_CameraFix", lRoot).transform;
+		GameObject lControl = Make("L_CameraControl", lFix);
+		lControl.AddComponent<rts_Camera>().enabled = false;
+		Transform pRoot = Make("P_CameraRoot").transform;
+		pRoot.gameObject.AddComponent<fps_camera>().enabled = false;
+		Transform pPivot = Make("P_CameraPivot", pRoot).transform;
+		GameObject pControl = Make("P_CameraControl", pPivot);
+		pControl.AddComponent<gy_Camera>().enabled = false;
+
+		// Vuforia: the AR camera, a frame marker with its content, and the surface PP places objects on.
+		GameObject arCamera = Make("ARCamera");
+		var qcar = arCamera.AddComponent<Vuforia.QCARBehaviour>();
+		arCamera.AddComponent<Vuforia.ComponentFactoryStarterBehaviour>();
+		var background = arCamera.AddComponent<Vuforia.VideoBackgroundBehaviour>();
+		var cloud = arCamera.AddComponent<Vuforia.CloudRecoBehaviour>();
+		arCamera.AddComponent<VuforiaScanner>().vuforia = qcar;
+		GameObject marker = Make("FrameMarker");
+		var markerBehaviour = marker.AddComponent<Vuforia.MarkerBehaviour>();
+		marker.AddComponent<Vuforia.FrameMarkerContentControl>();
+		GameObject augmentation = Make("AugmentationObject", marker.transform);
+		GameObject ground = Make("Ground");
+		ground.tag = "pos";
+		ground.AddComponent<BoxCollider>().size = new Vector3(100, 0.1f, 100);
+
+		// The app's managers.
+		GameObject app = Make("AppMan");
+		var sql = app.AddComponent<SimpleSQL.SimpleSQLManager>();
+		var op = app.AddComponent<InstantiateOp>();
+		var manager = app.AddComponent<AssetManager>();
+		manager.instantiateOp = op;
+		app.AddComponent<EUACTIONControl>();
+		var content = app.AddComponent<ContentManager>();
+		content.AugmentationObject = augmentation;
+		var vuforiaControl = app.AddComponent<VuforiaActionControl>();
+		vuforiaControl.recognition = new MonoBehaviour[] { cloud };
+		vuforiaControl.cameraParts = new MonoBehaviour[] { qcar };
+		vuforiaControl.tracker = new MonoBehaviour[] { markerBehaviour };
+		vuforiaControl.videoBackground = new MonoBehaviour[] { background };
+		app.AddComponent<AppModControl>();
+		app.AddComponent<ScanModControl>();
+		app.AddComponent<UniWebControl>();
+		app.AddComponent<UDPClientControl>();
+		app.AddComponent<ScreenOrientControl>();
+		app.AddComponent<ShareActionControl>();
+		app.AddComponent<UserActionControl>();
+		app.AddComponent<GetGPS>();
+		app.AddComponent<TouchActionControl>();
+		app.AddComponent<FirstLoadUI>();
+		app.AddComponent<AudioSource>();
+		var audio = app.AddComponent<AudioControl>();
+		audio.ding_QR = new AudioClip();
+		audio.ding_BAR = new AudioClip();
+		audio.ding_VUFORIA = new AudioClip();
+		audio.kacha_camera = new AudioClip();
+
+		var cameraMod = app.AddComponent<CameraModControl>();
+		cameraMod.def3DLconfig = new LcameraConfig { RootPos = Vector3.zero, RotX = 30, RotY = 0, distance = 3, mindis = 1, maxdis = 10, enablePan = true, enableRote = true, enableZoon = true, minRotX = -80, maxRotX = 80 };
+		cameraMod.defMovLconfig = cameraMod.def3DLconfig.Clone();
+		cameraMod.defPconfig = new PcameraConfig { RootPos = new Vector3(0, 1.6f, -3), speed = 1, enalbemove = true, enablerotate = true };
+		cameraMod.defPPosconfig = new PcameraPosConfig { scalevalue = 1, ScaleUp = 2, ScaleDown = 0.5f };
+		cameraMod.L_CameraRoot = lRoot;
+		cameraMod.L_CameraFix = lFix;
+		cameraMod.L_CameraControl = lControl.transform;
+		cameraMod.P_CameraRoot = pRoot;
+		cameraMod.P_CameraControl = pControl.transform;
+
+		GameObject photo = Make("PhotoAction");
+		photo.AddComponent<PhotoActionControl>();
+
+		// Movies: the texture player with its audio, a screen and a plane to show them on.
+		GameObject movie = Make("Movie");
+		var movieTexture = movie.AddComponent<MMT.MobileMovieTexture>();
+		movieTexture.MovieMaterial = new Material[] { new Material(), new Material(), new Material() };
+		var movieAudio = movie.AddComponent<AudioSource>();
+		movie.AddComponent<OggMovieControl>();
+		var volume = app.AddComponent<VolActionControl>();
+		volume.MovieAudio = movieAudio;
+		volume.BundleRoot = augmentation.transform;
+
+		// The UI canvas with the entries euUIControl knows by name.
+		GameObject canvas = Make("Canvas");
+		canvas.AddComponent<Canvas>();
+		var ui = canvas.AddComponent<euUIControl>();
+		var entries = new List<euUIobj>();
+		foreach (string n in new[] { "main", "scan", "back_bt", "photo_bt", "fullview_bt", "lcam_bt", "webbg", "action" })
+		{
+			GameObject e = Make(n, canvas.transform);
+			if (n == "main") e.AddComponent<CanvasGroup>();
+			else if (n != "webbg") e.AddComponent<Button>();
+			entries.Add(new euUIobj { objname = n, obj = e });
+		}
+		ui.UIobjs = entries.ToArray();
+		ui.TimeOutEvent = new UnityEngine.Events.UnityEvent();
+		ui.TimeOutEvent.AddListener(() => Debug.Log("TimeOutEvent"));
+
+		var loadingUI = Make("LoadingUI", canvas.transform);
+		var appMan = app.AddComponent<AppMan>();
+		appMan.db = sql;
+		appMan.assetManager = manager;
+		appMan.instantiateOp = op;
+		appMan.LoadingUI = loadingUI;
+		appMan.loadingText = Label("loadingText", loadingUI.transform).gameObject;
+		appMan.errorText = Label("errorText", loadingUI.transform, false).gameObject;
+		appMan.ChooseGateWays = new List<string> { gateway };
+		appMan.ThisStartname = StartName;
+		appMan.ThisVersion = Version;
+		appMan.weborient = ScreenOrientation.Portrait;
+		appMan.orent3d = ScreenOrientation.Portrait;
+
+		GameObject bars = Make("Progress", canvas.transform);
+		bars.AddComponent<ProgressBarControl>().bars = new[] { Label("bar", bars.transform, false).gameObject };
+
+		GameObject photoUI = Make("PhotoUI", canvas.transform);
+		var photoPreview = photoUI.AddComponent<PhotoUIActionControl>();
+		photoPreview.photoPanel = Make("photoPanel", photoUI.transform, false);
+		photoPreview.photoImage = photoPreview.photoPanel.AddComponent<RawImage>();
+
+		GameObject screenRoot = Make("MovieScreen", canvas.transform, false);
+		var onScreen = Make("screen", screenRoot.transform).AddComponent<MovieOnScreenSizeControl>();
+		onScreen.gameObject.AddComponent<RawImage>();
+		onScreen.PlayButton = Make("play", screenRoot.transform).AddComponent<Button>();
+		onScreen.PauseButton = Make("pause", screenRoot.transform).AddComponent<Button>();
+		onScreen.CloseButton = Make("close", screenRoot.transform).AddComponent<Button>();
+		GameObject planeRoot = Make("MoviePlane", augmentation.transform, false);
+		GameObject planeCanvas = Make("planeCanvas", planeRoot.transform);
+		planeCanvas.AddComponent<Canvas>();
+		var onPlane = Make("plane", planeCanvas.transform).AddComponent<MovieOnPlaneSizeControl>();
+		onPlane.gameObject.AddComponent<RawImage>();
+		var screens = movie.AddComponent<ScreenAndPlaneMovieControl>();
+		screens.movieonscreensizecontrol = onScreen;
+		screens.movieonplanesizecontrol = onPlane;
+		screens.bgPanel = Make("movieBG", canvas.transform, false);
+
+		GameObject message = Make("Message", canvas.transform);
+		var post = message.AddComponent<MessagePostControl>();
+		post.bt = Make("messageButton", message.transform).AddComponent<Button>();
+		post.bt.gameObject.AddComponent<RectTransform>();
+		post.tx = Label("messageText", post.bt.transform);
+		post.cg = Make("messagePanel", message.transform).AddComponent<CanvasGroup>();
+		post.LinkBG = Make("link", post.cg.transform);
+		post.startpos = -200;
+		post.actionpos = 0;
+		post.endpos = 200;
+		post.defaltwaittime = 3;
+		string messages = Path.Combine(Path.GetDirectoryName(typeof(AppMan).Assembly.Location), "Resources", "messagetext.json");
+		post.messagetext = new TextAsset(File.ReadAllText(messages));
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Walk controller of the P rig root: while enabled and the P config allows moving, the main
+/// camera keeps the offset to this root that it had when SetController ran.
+/// </summary>
+public class fps_camera : MonoBehaviour {
+
+	public PcameraConfig pc;
+	private Vector3 offset;
+
+	public void SetController(){
+		pc = mStaticVar.nowPcamConfig;
+		if(Camera.main != null && Camera.main.transform.parent != null){
+			offset = Camera.main.transform.parent.position - transform.position;
+		}
+	}
+
+	void Update(){
+		if(pc != null && pc.enalbemove && Camera.main != null && Camera.main.transform.parent != null){
+			Camera.main.transform.parent.position = transform.position + offset;
+		}
+	}
+}
