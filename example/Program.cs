@@ -16,9 +16,9 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			if (!Run(line.Trim())) break;
+			if (!Run(line.Trim()) || Host.QuitRequested) break;
 		}
-		Application.Quit();
+		if (!Host.QuitRequested) Application.Quit();
 		return 0;
 	}
 
