@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using ZENLALIO;
 using ZENLALIO.DataBase;
 
 public class StartTests
@@ -10,11 +11,70 @@ public class StartTests
 	{
 		using (var app = new App())
 		{
+			int uiDone = 0;
+			EUACTIONControl.euActionE += a => { if (a == mStaticVar.EUACTION.LoadUIDone) uiDone++; };
 			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			Assert.True(app.RunUntil(() => uiDone == 1));
 			Assert.True(File.Exists(Path.Combine(app.DataDir, "cache/UI/web/index.html")));
+			Assert.Equal(Path.Combine(app.DataDir, "cache/UI/web/message.txt"), mStaticVar.SystemMessagePath);
 			Assert.Equal(1, DB.appConfig.opencount);
 			Assert.True(app.Logged("JS: WebUIInit("));
 			Assert.NotNull(GameObject.Find("UI"));
+
+			// Offline: the kept row and the cached UI; the failed check is told once and retried every 3 s.
+			app.Restart(false);
+			Assert.Equal(2, DB.appConfig.opencount);
+			Assert.Equal(7, DB.appConfig.appid);
+			string checkError = MessagePostControl.I.GetSystemMessage("CheckError").message, shown = null;
+			int told = 0;
+			app.RunUntil(() => { if (MessagePostControl.I.tx.text != shown && (shown = MessagePostControl.I.tx.text) == checkError) told++; return false; }, 10);
+			Assert.Equal(1, told);
+			Assert.InRange(app.Count("WWW ERROR, Check Internet"), 3, 4);
+			Assert.NotNull(GameObject.Find("UI"));
+			Assert.True(app.Logged("JS: WebUIInit("));
+		}
+	}
+
+	[Fact]
+	public void NewerAppVersionIsOffered()
+	{
+		using (var app = new App())
+		{
+			Assert.True(app.RunUntilLogged("JS: UpdateApp({\"url\":\"" + app.Base + "/files/app.apk\"})"));
+			Assert.True(app.Logged("OpenURL: " + app.Base + "/files/app.apk"));
+
+			app.Restart();
+			Assert.True(app.RunUntilLogged("JS: UpdateApp("));
+			Assert.False(app.Logged("OpenURL:"));
+
+			string json = Path.Combine(app.GatewayData, "gateway.json");
+			File.WriteAllText(json, File.ReadAllText(json).Replace("\"version\": \"1.1\"", "\"version\": \"1.0\""));
+			app.Restart();
+			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			Host.RunSeconds(3);
+			Assert.False(app.Logged("UpdateApp("));
+		}
+	}
+
+	[Fact]
+	public void AppNameIsSetWithAndWithoutRefresh()
+	{
+		using (var app = new App())
+		{
+			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			var proxy = new GameObject("AppName").AddComponent<euAppNameProxy>();
+			proxy.appname = "other";
+			app.ClearLog();
+			Program.Run("send AppName ChangeAppname");
+			Assert.Equal("other_a", DB.appConfig.PublicAPPName);
+			Host.RunSeconds(1);
+			Assert.False(app.Logged("CheckAPPAndUIUpdate"));
+
+			// An app whose UI follows its public name checks the UI under the new one.
+			AppMan.I.ThisIsChangeUIApp = true;
+			app.Web("uniwebview://open?xrefreshappname=demo2");
+			Assert.True(app.RunUntilLogged("CheckUIupdate appname: demo2_a"));
+			Assert.Equal("demo2_a", DB.Query<AppConfig>("select * from `AppConfig`")[0].PublicAPPName);
 		}
 	}
 }

@@ -94,7 +94,7 @@ namespace ZENLALIO.VO
                 if (!subtract && addLoadOp && FileSystemHelper.IsNeedUpdate(temppath, attributes.scriptVersion))
                 {
                     string tempurl = url.Replace(name, attributes.scriptName);
-                    aopQueue.Add(LoadOp.Create(AssetType.Script, dex, tempurl, version, temppath));
+                    aopQueue.Add(LoadOp.Create(AssetType.Script, dex, tempurl, attributes.scriptVersion, temppath));
                 }
                 aopQueue.Add(new ReferenceOp(temppath, subtract ? -1 : 1));
             }
