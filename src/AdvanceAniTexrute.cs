@@ -152,6 +152,7 @@ public class AdvanceAniTexrute : MonoBehaviour {
         // Cancels any running repeat so two schedules never stack.
         stopAnimation();
         startframe = _startframe;
+        startclip = _startclip;
         randomfps = _randomfps;
 
 		animateUpdate = false;

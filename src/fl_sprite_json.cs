@@ -469,6 +469,7 @@ public class fl_sprite_json : MonoBehaviour {
 		// off.
 		stopAnimation();
 		startframe = _startframe;
+		startclip = _startclip;
 		randomfps = _randomfps;
 		animateUpdate = false;
 		EnableUpdateAnimation = false;

@@ -202,7 +202,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>No sound is made; the state and the clip's length (if known) drive isPlaying.</summary>
+	/// <summary>No sound is made; the state and the clip's length (if known) drive isPlaying; one-shots are logged.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -214,7 +214,7 @@ namespace UnityEngine
 		public void Stop() { playing = false; paused = false; }
 		public void Pause() => paused = true;
 		public void UnPause() => paused = false;
-		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c) => Host.Log?.Invoke("PlayOneShot: " + (c == null ? "none" : c.name));
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 

@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+public class EngineJobTests
+{
+	[Fact]
+	public void UdpReceivesOnTheMainThreadAndSendsWithOneRetry()
+	{
+		using (var app = new App())
+		using (var peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+		{
+			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			string got = null; int thread = 0;
+			UDPClientControl.SocketRecieveStr += s => { got = s; thread = Thread.CurrentThread.ManagedThreadId; };
+			var to = new IPEndPoint(IPAddress.Loopback, UDPClientControl.port);
+			peer.Send(Encoding.UTF8.GetBytes("hello"), 5, to);
+			Assert.True(app.RunUntil(() => got == "hello", 5));
+			Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
+
+			// With its socket gone the send fails, reloads and the retry gets through; a bad address
+			// fails twice and is dropped, and the next peer still gets the message.
+			typeof(UDPClientControl).GetMethod("OnApplicationQuit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(UDPClientControl.I, null);
+			peer.Client.ReceiveTimeout = 5000;
+			int port = ((IPEndPoint)peer.Client.LocalEndPoint).Port;
+			foreach (string ip in new[] { "127.0.0.1", "nohost,127.0.0.1" })
+			{
+				app.Web("uniwebview://udp?xip=" + ip + "&xport=" + port + "&xmessage=" + ip);
+				var from = new IPEndPoint(IPAddress.Any, 0);
+				Assert.Equal(ip, Encoding.UTF8.GetString(peer.Receive(ref from)));
+			}
+			peer.Send(Encoding.UTF8.GetBytes("again"), 5, to);
+			Assert.True(app.RunUntil(() => got == "again", 5));
+		}
+	}
+
+	[Fact]
+	public void ScreenOrientationLocksUnlocksAndReportsEachChangeOnce()
+	{
+		using (var app = new App())
+		{
+			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			ScreenOrientation P = ScreenOrientation.Portrait, L = ScreenOrientation.LandscapeLeft, R = ScreenOrientation.LandscapeRight;
+			var seen = new List<ScreenOrientation>();
+			ScreenOrientControl.OrintEvent += o => seen.Add(o);
+			GameObject appMan = GameObject.Find("AppMan");
+			System.Action<ScreenOrientation> turn = o => { Host.DeviceOrientation = o; Host.RunFrames(3); };
+			turn(L);
+			Assert.Equal(P, Screen.orientation);
+			appMan.SendMessage("ToggleLockOrient");
+			turn(L);
+			turn(R);
+			appMan.SendMessage("ToggleLockOrient");
+			turn(P);
+			Assert.Equal(R, Screen.orientation);
+			appMan.SendMessage("UnlockOrient");
+			Host.RunFrames(3);
+			ScreenOrientControl.I.LockOrientTo(P);
+			ScreenOrientControl.I.LockOrientTo(L);
+			turn(R);
+			Assert.Equal(new[] { L, R, P, L }, seen.ToArray());
+			Assert.Equal(L, Screen.orientation);
+		}
+	}
+
+	// Starts (or lets Start) the animation; runs until its event fired once, noting each frame drawn.
+	static List<Vector2> Play(Material m, UnityEvent done, System.Action kick = null)
+	{
+		int count = 0;
+		done.AddListener(() => count++);
+		var offsets = new List<Vector2>();
+		m.SetTextureOffset("_MainTex", V(-1, -1));
+		if (kick != null) kick();
+		Host.RunUntil(() =>
+		{
+			Vector2 o = m.GetTextureOffset("_MainTex");
+			if (o != V(-1, -1) && (offsets.Count == 0 || offsets[offsets.Count - 1] != o)) offsets.Add(o);
+			return count > 0;
+		}, 5);
+		Host.RunFrames(20);
+		Assert.Equal(1, count);
+		done.RemoveAllListeners();
+		return offsets;
+	}
+
+	static Vector2 V(float x, float y) { return new Vector2(x, y); }
+
+	[Fact]
+	public void SheetAtlasAndFlowAnimationsDrawTheirFrames()
+	{
+		using (var app = new App())
+		{
+			var sheetObj = new GameObject("sheet");
+			Material m = sheetObj.AddComponent<MeshRenderer>().material;
+			var sheet = sheetObj.AddComponent<AdvanceAniTexrute>();
+			sheet.totalCells = 16; sheet.fps = 10; sheet.playonce = true; sheet.startclip = 1;
+			sheet.clips = new List<Vector2> { V(0, 2), V(4, 6) };
+			sheet.OnFinished = new UnityEvent(); sheet.OnStart = new UnityEvent();
+			// Frames 4..6 of a 4x4 sheet, once.
+			Assert.Equal(new[] { V(0, .5f), V(.25f, .5f), V(.5f, .5f) }, Play(m, sheet.OnFinished));
+			Assert.Equal(V(.25f, .25f), m.GetTextureScale("_MainTex"));
+			sheet.pingpong = true;
+			Assert.Equal(new[] { V(0, .75f), V(.25f, .75f), V(.5f, .75f), V(.25f, .75f), V(0, .75f) }, Play(m, sheet.OnFinished, () => sheet.playClip(0)));
+
+			// A 2x2 atlas of 32 px frames; clip 1..3 forward once, then clip 0..3 back.
+			var atlasObj = new GameObject("atlas");
+			Material am = atlasObj.AddComponent<MeshRenderer>().material;
+			var atlas = atlasObj.AddComponent<fl_sprite_json>();
+			var frames = new List<string>();
+			for (int i = 0; i < 4; i++) frames.Add("{\"frame\":{\"x\":" + i % 2 * 32 + ",\"y\":" + i / 2 * 32 + ",\"w\":32,\"h\":32}}");
+			atlas.jsons = new TextAsset("{\"frames\":[" + string.Join(",", frames) + "],\"meta\":{\"size\":{\"w\":64,\"h\":64}}}");
+			atlas.jsontexture = new Texture2D(64, 64);
+			atlas.ImageObjs = new[] { atlasObj.transform };
+			atlas.fps = 10; atlas.playonce = true; atlas.startclip = 0;
+			atlas.clips = new List<Vector2> { V(1, 3), V(0, 3) };
+			atlas.mOnStartEvent = new UnityEvent(); atlas.mOnFinishedEvent = new UnityEvent();
+			atlas.mOnForwardFrameEvent = new UnityEvent(); atlas.mOnBackwardFrameEvent = new UnityEvent();
+			Assert.Equal(new[] { V(.5f, .5f), V(0, 0), V(.5f, 0) }, Play(am, atlas.mOnFinishedEvent));
+			Assert.Same(atlas.jsontexture, am.mainTexture);
+			Assert.Equal(V(.5f, .5f), am.GetTextureScale("_MainTex"));
+			Assert.Equal(new[] { V(.5f, 0), V(0, 0), V(.5f, .5f), V(0, .5f) }, Play(am, atlas.mOnStartEvent, () => atlas.PlayBackward(1)));
+
+			// Flow map: phase 1 runs at speed, phase 2 half a phase ahead, z the blend weight.
+			var flowObj = new GameObject("flow");
+			var flowRenderer = flowObj.AddComponent<MeshRenderer>();
+			flowRenderer.sharedMaterials = new[] { new Material(), new Material() };
+			flowObj.AddComponent<FlowController>().materialIndex = 1;
+			Host.RunFrames(50);
+			Vector4 offset = flowRenderer.materials[1].GetVector("_FlowMapOffset");
+			Assert.Equal(0.1f, offset.x, 3);
+			Assert.Equal(0.35f, offset.y, 3);
+			Assert.Equal(0.6f, offset.z, 3);
+			Assert.Equal(Vector4.zero, flowRenderer.materials[0].GetVector("_FlowMapOffset"));
+		}
+	}
+}
