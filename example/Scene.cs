@@ -56,7 +56,6 @@ public static class Scene
 		// Vuforia: the AR camera, a frame marker with its content, and the surface PP places objects on.
 		GameObject arCamera = Make("ARCamera");
 		var qcar = arCamera.AddComponent<Vuforia.QCARBehaviour>();
-		arCamera.AddComponent<Vuforia.ComponentFactoryStarterBehaviour>();
 		var background = arCamera.AddComponent<Vuforia.VideoBackgroundBehaviour>();
 		var cloud = arCamera.AddComponent<Vuforia.CloudRecoBehaviour>();
 		arCamera.AddComponent<VuforiaScanner>().vuforia = qcar;
