@@ -74,8 +74,8 @@ public class UDPClientControl : MonoBehaviour
     {
         if (newsock != null)
         {
-            newsock.Close();
             rcv.Abort();
+            newsock.Close();
         }
         LOADUDP();
     }
@@ -93,8 +93,8 @@ public class UDPClientControl : MonoBehaviour
     {
         if (newsock != null)
         {
-            newsock.Close();
             rcv.Abort();
+            newsock.Close();
         }
     }
 
