@@ -74,8 +74,8 @@ public class UDPClientControl : MonoBehaviour
     {
         if (newsock != null)
         {
-            rcv.Abort();
             newsock.Close();
+            rcv.Abort();
         }
         LOADUDP();
     }
@@ -93,8 +93,8 @@ public class UDPClientControl : MonoBehaviour
     {
         if (newsock != null)
         {
-            rcv.Abort();
             newsock.Close();
+            rcv.Abort();
         }
     }
 
