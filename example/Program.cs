@@ -16,7 +16,15 @@ public static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			if (!Run(line.Trim()) || Host.QuitRequested) break;
+			try
+			{
+				if (!Run(line.Trim()) || Host.QuitRequested) break;
+			}
+			catch (Exception e)
+			{
+				// As in the player, an exception in a script's handler is logged and the app goes on.
+				Debug.LogError(e.ToString());
+			}
 		}
 		if (!Host.QuitRequested) Application.Quit();
 		return 0;
@@ -54,7 +62,7 @@ public static class Program
 				Host.RunFrames(1);
 				break;
 			case "show":
-				Show(w[1]);
+				Show(line.Substring(4).Trim());
 				break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}

@@ -13,11 +13,15 @@ public static class Scene
 	public const string StartName = "demo";
 	public const string Version = "1.0";
 
+	// The scene's top objects wake together once every Inspector value is set, as a loaded scene does.
+	static readonly List<GameObject> roots = new List<GameObject>();
+
 	static GameObject Make(string name, Transform parent = null, bool active = true)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent);
-		go.SetActive(active);
+		else roots.Add(go);
+		go.SetActive(active && parent != null);
 		return go;
 	}
 
@@ -32,10 +36,11 @@ public static class Scene
 		return go.AddComponent<Text>();
 	}
 
-	/// <summary>Builds the scene; the components wake as they are added, and start on the first frame.</summary>
+	/// <summary>Builds the scene; the components wake when it is complete, and start on the first frame.</summary>
 	public static void Build(string gateway)
 	{
 		UnityPlugin.Register();
+		roots.Clear();
 
 		// Cameras: the main camera rides on a rig that the L and P controllers move.
 		Transform rig = Make("CameraRig").transform;
@@ -189,5 +194,6 @@ public static class Scene
 		post.defaltwaittime = 3;
 		string messages = Path.Combine(Path.GetDirectoryName(typeof(AppMan).Assembly.Location), "Resources", "messagetext.json");
 		post.messagetext = new TextAsset(File.ReadAllText(messages));
+		foreach (GameObject root in roots) root.SetActive(true);
 	}
 }
