@@ -24,13 +24,11 @@ public class euCameraSetProxy : MonoBehaviour {
         if(LoadLStart) {
             SetL();
         }
-        // The flags and setter names are crossed: LoadPPStart calls SetP, which stores PP, and
-        // LoadPStart calls SetPP, which stores P.
         if(LoadPPStart) {
-            SetP();
+            SetPP();
         }
         if(LoadPStart) {
-            SetPP();
+            SetP();
         }
     }
 
@@ -40,11 +38,11 @@ public class euCameraSetProxy : MonoBehaviour {
         rts_Camera.I.lc = L;
     }
     void SetP() {
-        mStaticVar.nowPcamPosConfig = PP;
+        mStaticVar.nowPcamConfig = P;
         mStaticVar.FirstLoadPcamera = true;
     }
     void SetPP() {
-        mStaticVar.nowPcamConfig = P;
+        mStaticVar.nowPcamPosConfig = PP;
         mStaticVar.FirstLoadPPosCamera = true;
     }
 

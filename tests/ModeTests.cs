@@ -119,6 +119,9 @@ public class ModeTests
 			Assert.False(GameObject.Find("AugmentationObject") != null);
 			app.RunUntil(() => false, 25);
 			Assert.Equal(new[] { "Ainfo", "Pinfo", "PPinfo", "PPinfo", "PPinfo", "PPinfo" }, shown.Select(Key).Where(k => k.EndsWith("info")));
+			proxy.P = new PcameraConfig { RootPos = new Vector3(0, 2, 0) };
+			proxy.ChangeToP();
+			Assert.Same(proxy.P, mStaticVar.nowPcamConfig);
 		}
 	}
 
