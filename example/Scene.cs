@@ -98,10 +98,10 @@ public static class Scene
 		app.AddComponent<FirstLoadUI>();
 		app.AddComponent<AudioSource>();
 		var audio = app.AddComponent<AudioControl>();
-		audio.ding_QR = new AudioClip();
-		audio.ding_BAR = new AudioClip();
-		audio.ding_VUFORIA = new AudioClip();
-		audio.kacha_camera = new AudioClip();
+		audio.ding_QR = new AudioClip { name = "ding_QR" };
+		audio.ding_BAR = new AudioClip { name = "ding_BAR" };
+		audio.ding_VUFORIA = new AudioClip { name = "ding_VUFORIA" };
+		audio.kacha_camera = new AudioClip { name = "kacha_camera" };
 
 		var cameraMod = app.AddComponent<CameraModControl>();
 		cameraMod.def3DLconfig = new LcameraConfig { RootPos = Vector3.zero, RotX = 30, RotY = 0, distance = 3, mindis = 1, maxdis = 10, enablePan = true, enableRote = true, enableZoon = true, minRotX = -80, maxRotX = 80 };
