@@ -27,7 +27,7 @@ namespace UnityEngine
 		public static GameObject[] AllObjects => Scene.ToArray();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
-		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
@@ -35,8 +35,8 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			WWW.AwaitPending(); FrameCount++; clock += FrameSeconds;
-			foreach (var mb in Live()) if (!mb.started && mb.onEnabled) { mb.started = true; var r = Call(mb, "Start", null, false, true); if (r is IEnumerator e) Host.StartCoroutine(mb, e, null); }
-			foreach (var mb in Live()) if (mb.started && mb.onEnabled && mb.go != null) Call(mb, "Update");
+			foreach (var mb in Live<MonoBehaviour>()) if (!mb.started && mb.onEnabled) { mb.started = true; Call(mb, "Start"); }
+			foreach (var mb in Live<MonoBehaviour>()) if (mb.started && mb.onEnabled) Call(mb, "Update");
 			foreach (var c in coroutines.ToArray()) if (!c.done && Ready(c, false)) Step(c);
 			foreach (var i in invokes.ToArray())
 			{
@@ -47,10 +47,10 @@ namespace UnityEngine
 			}
 			var hooks = OnFrame;
 			if (hooks != null) foreach (Action h in hooks.GetInvocationList()) try { h(); } catch (Exception e) { LogException(e); }
-			foreach (var mb in Live()) if (mb.started && mb.onEnabled && mb.go != null) Call(mb, "LateUpdate");
 			foreach (var c in coroutines.ToArray()) if (!c.done && Ready(c, true)) Step(c);
 			coroutines.RemoveAll(c => c.done);
-			foreach (var d in destroyQueue.ToArray()) if (d.Value <= time + 1e-4f) { destroyQueue.Remove(d); DestroyNow(d.Key); }
+			var doomed = destroyQueue.ToArray(); destroyQueue.Clear();
+			foreach (var o in doomed) DestroyNow(o);
 			Thread.Sleep(1);
 		}
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
@@ -66,13 +66,12 @@ namespace UnityEngine
 			foreach (var g in Scene.ToArray()) if (g.tr.parent == null) DestroyNow(g);
 			Scene.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			OnFrame = null; clock = 0; FrameCount = 0; QuitRequested = false;
-			DeviceOrientation = ScreenOrientation.Portrait; Screen.Reset(); PlayerPrefs.loadedFrom = null;
+			DeviceOrientation = ScreenOrientation.Portrait; Screen.orientation = ScreenOrientation.Portrait; PlayerPrefs.loadedFrom = null;
 		}
-		public static void Focus(bool focus) { foreach (var mb in Live()) Call(mb, "OnApplicationFocus", focus); }
-		public static void Pause(bool pause) { foreach (var mb in Live()) Call(mb, "OnApplicationPause", pause); }
-		internal static void Quit() { QuitRequested = true; foreach (var mb in Live()) Call(mb, "OnApplicationQuit"); }
+		internal static void Quit() { QuitRequested = true; foreach (var mb in Live<MonoBehaviour>()) Call(mb, "OnApplicationQuit"); }
 
-		static List<MonoBehaviour> Live() => Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToList();
+		/// <summary>The components of type T on active objects.</summary>
+		internal static List<T> Live<T>() => Scene.Where(g => g.activeInHierarchy).SelectMany(g => g.comps.OfType<T>()).ToList();
 
 		// The message methods, found by name on the script's class (private ones too).
 		internal static MethodInfo FindMethod(Type t, string name, int args)
@@ -87,17 +86,17 @@ namespace UnityEngine
 				return methods[key] = m;
 			}
 		}
-		internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool message = false) => Call(mb, name, arg, message, false) != NotFound;
-		static readonly object NotFound = new object();
-		static object Call(MonoBehaviour mb, string name, object arg, bool message, bool _)
+		// A message (SendMessage, Invoke) also reaches a method of one parameter, given its default value.
+		internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool message = false)
 		{
 			var t = mb.GetType();
-			var m = message ? (arg != null ? FindMethod(t, name, 1) : FindMethod(t, name, 0)) ?? FindMethod(t, name, -1) : FindMethod(t, name, arg == null ? 0 : 1);
-			if (m == null) return NotFound;
+			var m = FindMethod(t, name, arg == null ? 0 : 1) ?? (message ? FindMethod(t, name, -1) : null);
+			if (m == null) return false;
 			var ps = m.GetParameters();
 			var a = ps.Length == 0 ? new object[0] : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-			try { return m.Invoke(mb, a); }
-			catch (Exception e) { LogException(e); return null; }
+			try { m.Invoke(mb, a); }
+			catch (Exception e) { LogException(e); }
+			return true;
 		}
 		internal static void LogException(Exception e)
 		{
@@ -120,7 +119,6 @@ namespace UnityEngine
 			StopCoroutines(c => c.owner.go == g);
 		}
 
-		internal static void QueueDestroy(Object o, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(o, time + t)); }
 		internal static void DestroyNow(Object o)
 		{
 			if (o.destroyed) return;
@@ -141,10 +139,10 @@ namespace UnityEngine
 			else o.destroyed = true;
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e)
 		{
 			if (e == null) return null;
-			var c = new Coroutine { owner = mb, root = e, method = method };
+			var c = new Coroutine { owner = mb };
 			c.stack.Push(e); coroutines.Add(c); Step(c);
 			return c;
 		}
@@ -156,8 +154,8 @@ namespace UnityEngine
 			{
 				case WaitForEndOfFrame _: return endOfFrame;
 				case WaitForSeconds _: return !endOfFrame && time >= c.resumeAt - 1e-4f;
-				case WWW w: return !endOfFrame && w.isDone;
-				case AsyncOperation a: return !endOfFrame && a.isDone;
+				case WWW w: return !endOfFrame && w.done;
+				case AssetBundleRequest _: return !endOfFrame;
 				case Coroutine k: return !endOfFrame && k.done;
 				default: return !endOfFrame && FrameCount > c.yieldFrame;
 			}
@@ -186,31 +184,22 @@ namespace UnityEngine
 		public static float time => Host.time;
 		public static float deltaTime => Host.FrameSeconds;
 		public static float realtimeSinceStartup => Host.time;
-		public static int frameCount => Host.FrameCount;
 	}
 
 	public static class Debug
 	{
 		static string S(object o) => o == null ? "Null" : o.ToString();
 		public static void Log(object message) => Host.Log?.Invoke(S(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Host.Log?.Invoke("Warning: " + S(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Host.Log?.Invoke("Error: " + S(message));
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-		public static void LogException(Exception e) => Host.LogException(e);
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
 		public static string persistentDataPath { get { Directory.CreateDirectory(Host.DataPath); return Host.DataPath; } }
 		public static void OpenURL(string url) => Host.Log?.Invoke("OpenURL: " + url);
 		public static void Quit() => Host.Quit();
@@ -232,39 +221,27 @@ namespace UnityEngine
 					{
 						var p = line.Split('\t'); if (p.Length != 3) continue;
 						string k = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-						prefs[k] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+						prefs[k] = p[0] == "i" ? int.Parse(v) : (object)v;
 					}
 				return prefs;
 			}
 		}
 		static void Set(string key, object v) { P[key] = v; Save(); }
-		public static void Save()
-		{
-			var lines = P.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t" +
-				Uri.EscapeDataString(Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture)));
-			File.WriteAllLines(FilePath, lines);
-		}
+		static void Save() => File.WriteAllLines(FilePath, P.Select(kv => (kv.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value.ToString())));
 		public static bool HasKey(string key) => P.ContainsKey(key);
 		public static void SetInt(string key, int v) => Set(key, v);
-		public static void SetFloat(string key, float v) => Set(key, v);
 		public static void SetString(string key, string v) => Set(key, v ?? "");
 		public static int GetInt(string key, int def = 0) => P.TryGetValue(key, out var v) && v is int i ? i : def;
-		public static float GetFloat(string key, float def = 0) => P.TryGetValue(key, out var v) && v is float f ? f : def;
 		public static string GetString(string key, string def = "") => P.TryGetValue(key, out var v) && v is string s ? s : def;
-		public static void DeleteKey(string key) { if (P.Remove(key)) Save(); }
-		public static void DeleteAll() { P.Clear(); Save(); }
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
 	public static class Screen
 	{
-		static ScreenOrientation requested;
-		public static int width { get; set; }
-		public static int height { get; set; }
-		public static bool autorotateToPortrait = true, autorotateToPortraitUpsideDown = true, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-		static Screen() { Reset(); }
-		internal static void Reset() { width = 720; height = 1280; requested = ScreenOrientation.Portrait; }
+		static ScreenOrientation requested = ScreenOrientation.Portrait;
+		public static int width => 720;
+		public static int height => 1280;
 		/// <summary>Reads the device's orientation while set to AutoRotation, else the one set.</summary>
 		public static ScreenOrientation orientation
 		{
@@ -278,49 +255,30 @@ namespace UnityEngine
 		public static void Vibrate() => Host.Log?.Invoke("Vibrate");
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
-		static readonly Dictionary<string, object> plugins = new Dictionary<string, object>();
-		protected readonly string className;
-		protected object target;
-		internal AndroidJavaObject(object target, string className) { this.target = target; this.className = className; }
-		public AndroidJavaObject(string className, params object[] args) : this(Lookup(className), className) { }
-		protected static object Lookup(string name) { lock (plugins) return plugins.TryGetValue(name, out var p) ? p : null; }
-		internal static void Register(string name, object plugin) { lock (plugins) plugins[name] = plugin; }
+		internal static readonly Dictionary<string, object> plugins = new Dictionary<string, object>();
+		readonly string className;
+		readonly object target;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; lock (plugins) plugins.TryGetValue(className, out target); }
 
-		object Invoke(string method, object[] args)
+		public void CallStatic(string method, params object[] args)
 		{
-			if (target == null) { Debug.LogWarning("AndroidJavaClass " + className + " is not registered: " + method + " ignored"); return null; }
-			args = args ?? new object[0];
+			if (target == null) { Debug.LogWarning("AndroidJavaClass " + className + " is not registered: " + method + " ignored"); return; }
 			var m = target.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-			if (m == null) { Debug.LogWarning(className + " has no method " + method); return null; }
-			return m.Invoke(target, args);
+			if (m == null) Debug.LogWarning(className + " has no method " + method); else m.Invoke(target, args);
 		}
-		static T As<T>(object v, string cls)
-		{
-			if (v == null) return default(T);
-			if (typeof(T) == typeof(AndroidJavaObject) && !(v is AndroidJavaObject)) return (T)(object)new AndroidJavaObject(v, cls);
-			return v is T t ? t : (T)Convert.ChangeType(v, typeof(T));
-		}
-		public void Call(string method, params object[] args) => Invoke(method, args);
-		public T Call<T>(string method, params object[] args) => As<T>(Invoke(method, args), className);
-		public void CallStatic(string method, params object[] args) => Invoke(method, args);
-		public T CallStatic<T>(string method, params object[] args) => As<T>(Invoke(method, args), className);
-		public T GetStatic<T>(string field) => Get<T>(field);
-		public T Get<T>(string field)
+		public T GetStatic<T>(string field)
 		{
 			if (target == null) { Debug.LogWarning("AndroidJavaClass " + className + " is not registered: " + field + " not read"); return default(T); }
-			var t = target.GetType();
-			var v = t.GetField(field)?.GetValue(target) ?? t.GetProperty(field)?.GetValue(target, null);
-			return As<T>(v, className + "." + field);
+			return target.GetType().GetField(field)?.GetValue(target) is T v ? v : default(T);
 		}
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className) : base(Lookup(className), className) { }
+		public AndroidJavaClass(string className) : base(className) { }
 		/// <summary>Routes this Java class name to a plug-in stand-in object.</summary>
-		public static new void Register(string javaClassName, object plugin) => AndroidJavaObject.Register(javaClassName, plugin);
+		public static void Register(string javaClassName, object plugin) { lock (plugins) plugins[javaClassName] = plugin; }
 	}
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -10,22 +9,21 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	/// <summary>Downloads on a worker thread: http(s) through HttpClient, file:// from disk.</summary>
-	public class WWW : YieldInstruction, IDisposable
+	public class WWW : YieldInstruction
 	{
 		static readonly HttpClient client = new HttpClient();
-		volatile bool done;
+		internal volatile bool done;
 		byte[] data;
 		string err;
 		AssetBundle bundle;
 		public string url { get; }
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url) : this(url, (byte[])null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data) { }
+		WWW(string url, byte[] postData)
 		{
 			this.url = url;
-			var task = Task.Run(() => Fetch(postData, headers));
+			var task = Task.Run(() => Fetch(postData));
 			lock (pending) pending.Add(new KeyValuePair<Task, DateTime>(task, DateTime.UtcNow.AddSeconds(5)));
 		}
 		static readonly List<KeyValuePair<Task, DateTime>> pending = new List<KeyValuePair<Task, DateTime>>();
@@ -41,7 +39,7 @@ namespace UnityEngine
 				if (left > TimeSpan.Zero) p.Key.Wait(left);
 			}
 		}
-		async Task Fetch(byte[] post, Dictionary<string, string> headers)
+		async Task Fetch(byte[] post)
 		{
 			try
 			{
@@ -56,10 +54,8 @@ namespace UnityEngine
 				if (post != null)
 				{
 					req.Content = new ByteArrayContent(post);
-					string type = headers != null && headers.TryGetValue("Content-Type", out var ct) ? ct : "application/x-www-form-urlencoded";
-					req.Content.Headers.TryAddWithoutValidation("Content-Type", type);
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 				}
-				if (headers != null) foreach (var h in headers) if (h.Key != "Content-Type") req.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				using (var res = await client.SendAsync(req).ConfigureAwait(false))
 				{
 					data = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
@@ -70,8 +66,6 @@ namespace UnityEngine
 			finally { done = true; }
 		}
 
-		public bool isDone => done;
-		public float progress => done ? 1 : 0;
 		public string error => done ? err : null;
 		public byte[] bytes => done && data != null ? data : new byte[0];
 		public string text
@@ -85,62 +79,45 @@ namespace UnityEngine
 		string FileName { get { var u = url.Split('?')[0]; return Path.GetFileNameWithoutExtension(Uri.UnescapeDataString(u.Substring(u.LastIndexOf('/') + 1))); } }
 		public AssetBundle assetBundle => done && err == null ? bundle ?? (bundle = new AssetBundle(FileName)) : null;
 		public AudioClip audioClip => done && err == null ? new AudioClip { name = FileName } : null;
-		public Texture2D texture { get { var t = new Texture2D(2, 2); if (done && err == null) t.LoadImage(bytes); return t; } }
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
 		public static string UnEscapeURL(string s) => s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
-		public void Dispose() { }
 	}
 
 	public class WWWForm
 	{
 		readonly StringBuilder body = new StringBuilder();
-		public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
 		public void AddField(string name, string value)
 		{
 			if (body.Length > 0) body.Append('&');
-			body.Append(WWW.EscapeURL(name)).Append('=').Append(WWW.EscapeURL(value));
+			body.Append(Escape(name)).Append('=').Append(Escape(value));
 		}
-		public void AddField(string name, int value) => AddField(name, value.ToString());
-		public byte[] data => Encoding.UTF8.GetBytes(body.ToString());
+		static string Escape(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
+		internal byte[] data => Encoding.UTF8.GetBytes(body.ToString());
 	}
 
 	/// <summary>A bundle file holds one blank placeholder GameObject named after the file.</summary>
 	public class AssetBundle : Object
 	{
-		readonly List<Object> assets = new List<Object>();
-		internal AssetBundle(string file) { name = file; assets.Add(new GameObject(file, false)); }
-		public Object mainAsset => assets.FirstOrDefault();
-		public Object[] LoadAllAssets() => assets.ToArray();
-		public AssetBundleRequest LoadAllAssetsAsync() => new AssetBundleRequest(assets.ToArray());
-		public Object LoadAsset(string name) => assets.FirstOrDefault(a => a.name == name);
-		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name) as T;
-		public AssetBundleRequest LoadAssetAsync(string name) => new AssetBundleRequest(assets.Where(a => a.name == name).ToArray());
+		readonly Object asset;
+		internal AssetBundle(string file) { name = file; asset = new GameObject(file, false); }
+		public AssetBundleRequest LoadAllAssetsAsync() => new AssetBundleRequest(new[] { asset });
 		public void Unload(bool unloadAllLoadedObjects)
 		{
-			if (unloadAllLoadedObjects) foreach (var a in assets) a.destroyed = true;
+			if (unloadAllLoadedObjects) asset.destroyed = true;
 			destroyed = true;
 		}
 	}
 
-	public class AssetBundleRequest : AsyncOperation
+	public class AssetBundleRequest : YieldInstruction
 	{
 		internal AssetBundleRequest(Object[] assets) { allAssets = assets; }
 		public Object[] allAssets { get; }
-		public Object asset => allAssets.FirstOrDefault();
 	}
 
-	public class AudioClip : Object
-	{
-		public float length { get; internal set; }
-	}
+	public class AudioClip : Object { }
 
 	public class TextAsset : Object
 	{
-		readonly string content;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { content = text ?? ""; }
-		public string text => content;
-		public byte[] bytes => Encoding.UTF8.GetBytes(content);
-		public override string ToString() => content;
+		public TextAsset(string text) { this.text = text ?? ""; }
+		public string text { get; }
 	}
 }
