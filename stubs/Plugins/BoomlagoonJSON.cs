@@ -23,8 +23,8 @@ namespace Boomlagoon.JSON
         public JSONValue(string s) { Type = JSONValueType.String; Str = s; }
         public JSONValue(double n) { Type = JSONValueType.Number; Number = n; }
         public JSONValue(bool b) { Type = JSONValueType.Boolean; Boolean = b; }
-        public JSONValue(JSONObject o) { Type = o == null ? JSONValueType.Null : JSONValueType.Object; Obj = o; }
-        public JSONValue(JSONArray a) { Type = a == null ? JSONValueType.Null : JSONValueType.Array; Array = a; }
+        public JSONValue(JSONObject o) { Type = JSONValueType.Object; Obj = o; }
+        public JSONValue(JSONArray a) { Type = JSONValueType.Array; Array = a; }
         private JSONValue() { Type = JSONValueType.Null; }
 
         internal static JSONValue From(JToken t)
@@ -76,7 +76,6 @@ namespace Boomlagoon.JSON
             catch (JsonException) { return null; }
         }
 
-        public override string ToString() { return ToToken().ToString(Formatting.None); }
     }
 
     public class JSONObject : IEnumerable<KeyValuePair<string, JSONValue>>
@@ -100,13 +99,12 @@ namespace Boomlagoon.JSON
         internal JObject ToToken()
         {
             var o = new JObject();
-            foreach (var kv in values) o[kv.Key] = kv.Value == null ? JValue.CreateNull() : kv.Value.ToToken();
+            foreach (var kv in values) o[kv.Key] = kv.Value.ToToken();
             return o;
         }
 
         private int IndexOf(string key) { return values.FindIndex(kv => kv.Key == key); }
 
-        public int Count { get { return values.Count; } }
         public bool ContainsKey(string key) { return IndexOf(key) >= 0; }
 
         public JSONValue GetValue(string key)
@@ -115,38 +113,20 @@ namespace Boomlagoon.JSON
             return i < 0 ? null : values[i].Value;
         }
 
-        public JSONValue this[string key] { get { return GetValue(key); } set { Add(key, value); } }
-
         public string GetString(string key) { var v = GetValue(key); return v == null ? null : v.Str; }
         public double GetNumber(string key) { var v = GetValue(key); return v == null ? double.NaN : v.Number; }
         public bool GetBoolean(string key) { var v = GetValue(key); return v != null && v.Boolean; }
         public JSONObject GetObject(string key) { var v = GetValue(key); return v == null ? null : v.Obj; }
         public JSONArray GetArray(string key) { var v = GetValue(key); return v == null ? null : v.Array; }
 
-        public void Add(string key, JSONValue value)
-        {
-            int i = IndexOf(key);
-            var kv = new KeyValuePair<string, JSONValue>(key, value);
-            if (i < 0) values.Add(kv); else values[i] = kv;
-        }
-        public void Add(string key, string value) { Add(key, new JSONValue(value)); }
-        public void Add(string key, double value) { Add(key, new JSONValue(value)); }
-        public void Add(string key, bool value) { Add(key, new JSONValue(value)); }
-        public void Add(string key, JSONObject value) { Add(key, new JSONValue(value)); }
-        public void Add(string key, JSONArray value) { Add(key, new JSONValue(value)); }
-
-        public void Remove(string key)
-        {
-            int i = IndexOf(key);
-            if (i >= 0) values.RemoveAt(i);
-        }
+        public void Add(string key, JSONValue value) { values.Add(new KeyValuePair<string, JSONValue>(key, value)); }
 
         public IEnumerator<KeyValuePair<string, JSONValue>> GetEnumerator() { return values.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
         public override string ToString() { return ToToken().ToString(Formatting.None); }
     }
 
-    public class JSONArray : IEnumerable<JSONValue>
+    public class JSONArray
     {
         private readonly List<JSONValue> values = new List<JSONValue>();
 
@@ -160,16 +140,13 @@ namespace Boomlagoon.JSON
         internal JArray ToToken()
         {
             var a = new JArray();
-            foreach (var v in values) a.Add(v == null ? JValue.CreateNull() : v.ToToken());
+            foreach (var v in values) a.Add(v.ToToken());
             return a;
         }
 
         public int Length { get { return values.Count; } }
-        public JSONValue this[int index] { get { return values[index]; } set { values[index] = value; } }
+        public JSONValue this[int index] { get { return values[index]; } }
         public void Add(JSONValue value) { values.Add(value); }
-
-        public IEnumerator<JSONValue> GetEnumerator() { return values.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
         public override string ToString() { return ToToken().ToString(Formatting.None); }
     }
 }
