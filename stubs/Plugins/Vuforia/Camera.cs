@@ -7,7 +7,7 @@ namespace Vuforia
 {
     public class Image
     {
-        public enum PIXEL_FORMAT { UNKNOWN_FORMAT, RGB565, RGB888, GRAYSCALE, RGBA8888 }
+        public enum PIXEL_FORMAT { GRAYSCALE }
         public byte[] Pixels { get; private set; }
         public int BufferWidth { get; private set; }
         public int BufferHeight { get; private set; }
@@ -17,27 +17,25 @@ namespace Vuforia
     public class CameraDevice
     {
         public static CameraDevice Instance { get; } = new CameraDevice();
-        private readonly object gate = new object();
         private Image frame;
-        private Image.PIXEL_FORMAT format = Image.PIXEL_FORMAT.UNKNOWN_FORMAT;
+        private bool grayscale;
 
-        // Frames come in the format asked for here; only 8-bit grayscale is given.
+        // Frames come once 8-bit grayscale, the only format given, is asked for.
         public bool SetFrameFormat(Image.PIXEL_FORMAT f, bool enabled)
         {
-            if (f != Image.PIXEL_FORMAT.GRAYSCALE) return false;
-            lock (gate) format = enabled ? f : Image.PIXEL_FORMAT.UNKNOWN_FORMAT;
+            grayscale = enabled;
             return true;
         }
 
         public Image GetCameraImage(Image.PIXEL_FORMAT f)
         {
-            lock (gate) return f == format ? frame : null;
+            return grayscale ? frame : null;
         }
 
         // What the camera sees from now on (8-bit gray, width*height bytes); null = nothing.
         public void SetFrame(byte[] gray, int width, int height)
         {
-            lock (gate) frame = gray == null ? null : new Image(gray, width, height);
+            frame = gray == null ? null : new Image(gray, width, height);
         }
 
         public void LoadFrame(string imageFile)

@@ -11,24 +11,24 @@ namespace Vuforia
 
     public abstract class TrackableBehaviour : MonoBehaviour
     {
-        public enum Status { NOT_FOUND, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
+        public enum Status { NOT_FOUND, UNKNOWN, DETECTED, TRACKED, EXTENDED_TRACKED }
 
-        public string mTrackableName;
         private readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
+        private Status status = Status.UNKNOWN;
 
-        public string TrackableName { get { return string.IsNullOrEmpty(mTrackableName) ? gameObject.name : mTrackableName; } }
-        public Status CurrentStatus { get; private set; } = Status.UNKNOWN;
+        // Named after its GameObject.
+        public string TrackableName { get { return gameObject.name; } }
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
         {
-            if (!handlers.Contains(handler)) handlers.Add(handler);
+            handlers.Add(handler);
         }
 
         public void SetStatus(Status s)
         {
-            Status previous = CurrentStatus;
-            CurrentStatus = s;
-            foreach (var h in handlers.ToArray()) h.OnTrackableStateChanged(previous, s);
+            Status previous = status;
+            status = s;
+            foreach (var h in handlers) h.OnTrackableStateChanged(previous, s);
         }
     }
 }
