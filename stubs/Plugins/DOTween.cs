@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InQuad, OutQuad }
+    public enum Ease { InQuad, OutQuad }
     public delegate void TweenCallback();
 
     public class Tweener
@@ -21,15 +21,7 @@ namespace DG.Tweening
         public Tweener SetId(object tweenId) { id = tweenId; return this; }
         public Tweener OnComplete(TweenCallback action) { onComplete = action; return this; }
 
-        internal float Eased(float t)
-        {
-            switch (ease)
-            {
-                case Ease.InQuad: return t * t;
-                case Ease.OutQuad: return t * (2 - t);
-                default: return t;
-            }
-        }
+        internal float Eased(float t) { return ease == Ease.InQuad ? t * t : t * (2 - t); }
     }
 
     public static class DOTween
@@ -66,7 +58,7 @@ namespace DG.Tweening
                 tweens.Remove(t);
                 if (t.onComplete == null) continue;
                 try { t.onComplete(); }
-                catch (Exception e) { Debug.LogError(e.ToString()); }
+                catch (Exception e) { Debug.LogException(e); }
             }
             if (tweens.Count == 0) Host.OnFrame -= Tick;
         }

@@ -12,11 +12,7 @@ public static class Loom
 
     public static void RunAsync(Action a)
     {
-        new Thread(() =>
-        {
-            try { a(); }
-            catch (Exception e) { Debug.LogError(e.ToString()); }
-        }) { IsBackground = true }.Start();
+        new Thread(() => a()) { IsBackground = true }.Start();
     }
 
     public static void QueueOnMainThread(Action action) { QueueOnMainThread(action, 0f); }
@@ -47,7 +43,7 @@ public static class Loom
         foreach (var a in due)
         {
             try { a(); }
-            catch (Exception e) { Debug.LogError(e.ToString()); }
+            catch (Exception e) { Debug.LogException(e); }
         }
     }
 }
