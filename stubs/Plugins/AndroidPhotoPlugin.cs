@@ -15,9 +15,7 @@ public class UnityPlugin
     {
         string path = Application.persistentDataPath + "/" + folderName;
         Directory.CreateDirectory(path);
-        var target = GameObject.Find(objectName);
-        if (target != null) target.SendMessage("androidCallback", path);
-        else Debug.LogWarning("CreatArPath: no object " + objectName);
+        GameObject.Find(objectName).SendMessage("androidCallback", path);
     }
 
     public void openphoto(object activity, string path)

@@ -33,7 +33,7 @@ public class UniWebView : MonoBehaviour
     public static UniWebView Current { get; private set; }
 
     public string url;
-    public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
+    public UniWebViewEdgeInsets insets;
     public bool zoomEnable;
     public bool backButtonEnable = true;
     public bool toolBarShow { get; private set; }
@@ -51,10 +51,7 @@ public class UniWebView : MonoBehaviour
     {
         Current = this;
         if (InsetsForScreenOreitation != null)
-        {
-            var i = InsetsForScreenOreitation(this, Screen.width < Screen.height ? UniWebViewOrientation.Portrait : UniWebViewOrientation.LandScape);
-            if (!ReferenceEquals(i, null)) insets = i;
-        }
+            insets = InsetsForScreenOreitation(this, Screen.width < Screen.height ? UniWebViewOrientation.Portrait : UniWebViewOrientation.LandScape);
     }
 
     public void Load()
