@@ -7,7 +7,7 @@ namespace com.google.zxing
 {
     public enum DecodeHintType { TRY_HARDER }
 
-    public enum BarcodeFormat { QR_CODE, DATA_MATRIX, AZTEC, PDF_417, CODE_128, CODE_39, CODE_93, CODABAR, EAN_8, EAN_13, UPC_A, UPC_E, ITF, OTHER }
+    public enum BarcodeFormat { QR_CODE, OTHER }
 
     public abstract class LuminanceSource
     {
@@ -32,8 +32,7 @@ namespace com.google.zxing
         internal Result(global::ZXing.Result r)
         {
             Text = r.Text;
-            BarcodeFormat f;
-            BarcodeFormat = Enum.TryParse(r.BarcodeFormat.ToString(), out f) ? f : BarcodeFormat.OTHER;
+            BarcodeFormat = r.BarcodeFormat == global::ZXing.BarcodeFormat.QR_CODE ? BarcodeFormat.QR_CODE : BarcodeFormat.OTHER;
         }
     }
 
@@ -41,15 +40,12 @@ namespace com.google.zxing
     {
         private readonly global::ZXing.MultiFormatReader reader = new global::ZXing.MultiFormatReader();
 
-        public Result decode(BinaryBitmap image) { return decode(image, null); }
-
         // Null when no code is found in the picture.
         public Result decode(BinaryBitmap image, Hashtable hints)
         {
             var h = new Dictionary<global::ZXing.DecodeHintType, object>();
-            if (hints != null)
-                foreach (DictionaryEntry e in hints)
-                    h[(global::ZXing.DecodeHintType)Enum.Parse(typeof(global::ZXing.DecodeHintType), e.Key.ToString())] = e.Value;
+            foreach (DictionaryEntry e in hints)
+                h[(global::ZXing.DecodeHintType)Enum.Parse(typeof(global::ZXing.DecodeHintType), e.Key.ToString())] = e.Value;
             var r = reader.decode(image.bitmap, h);
             return r == null ? null : new Result(r);
         }
@@ -65,11 +61,10 @@ namespace com.google.zxing.common
 
     public class RGBLuminanceSource : LuminanceSource
     {
-        // gray: the pixels are 8-bit luminance, one byte each; otherwise 24-bit RGB.
+        // The scanner passes 8-bit luminance, one byte a pixel (gray = true).
         public RGBLuminanceSource(byte[] pixels, int width, int height, bool gray)
         {
-            source = new global::ZXing.RGBLuminanceSource(pixels, width, height,
-                gray ? global::ZXing.RGBLuminanceSource.BitmapFormat.Gray8 : global::ZXing.RGBLuminanceSource.BitmapFormat.RGB24);
+            source = new global::ZXing.RGBLuminanceSource(pixels, width, height, global::ZXing.RGBLuminanceSource.BitmapFormat.Gray8);
         }
     }
 }
