@@ -36,6 +36,8 @@ namespace UnityEngine
 		{
 			WWW.AwaitPending(); FrameCount++; clock += FrameSeconds;
 			foreach (var mb in Live<MonoBehaviour>()) if (!mb.started && mb.onEnabled) { mb.started = true; Call(mb, "Start"); }
+			// The app has the focus once it has started, as on the device.
+			if (FrameCount == 1) foreach (var mb in Live<MonoBehaviour>()) Call(mb, "OnApplicationFocus", true);
 			foreach (var mb in Live<MonoBehaviour>()) if (mb.started && mb.onEnabled) Call(mb, "Update");
 			foreach (var c in coroutines.ToArray()) if (!c.done && Ready(c, false)) Step(c);
 			foreach (var i in invokes.ToArray())
@@ -192,6 +194,7 @@ namespace UnityEngine
 		public static void Log(object message) => Host.Log?.Invoke(S(message));
 		public static void LogWarning(object message) => Host.Log?.Invoke("Warning: " + S(message));
 		public static void LogError(object message) => Host.Log?.Invoke("Error: " + S(message));
+		public static void LogException(Exception exception) => Host.LogException(exception);
 	}
 
 	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
