@@ -4,13 +4,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using Boomlagoon.JSON;
-using ZENLALIO.Utils;
+using ZENLALIO.Assets;
 
 namespace ZENLALIO
 {
 	/// <summary>
 	/// Form POSTs to the asset gateway. An answer is JSON text: "null" means nothing, an object
-	/// holding "http" is a link.
+	/// holding "http" is a link. Requests run as coroutines of the scene's AssetManager.
 	/// </summary>
 	public static class URLRequest
 	{
@@ -19,7 +19,7 @@ namespace ZENLALIO
 		/// </summary>
 		public static void Test(List<string> gateways, Action<string> callback)
 		{
-			CoroutineRunner.Run(IETest(gateways, callback));
+			AssetManager.I.StartCoroutine(IETest(gateways, callback));
 		}
 
 		static IEnumerator IETest(List<string> gateways, Action<string> callback)
@@ -41,7 +41,7 @@ namespace ZENLALIO
 		/// </summary>
 		public static void Request(string url, Hashtable data, Action<JSONObject, string, bool> callback)
 		{
-			CoroutineRunner.Run(IERequest(url, data, callback));
+			AssetManager.I.StartCoroutine(IERequest(url, data, callback));
 		}
 
 		static IEnumerator IERequest(string url, Hashtable data, Action<JSONObject, string, bool> callback)

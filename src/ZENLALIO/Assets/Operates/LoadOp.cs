@@ -8,7 +8,6 @@ using SharpCompress.Archives;
 using SharpCompress.Archives.SevenZip;
 using SharpCompress.Common;
 using ZENLALIO.DataBase;
-using ZENLALIO.Utils;
 using ZENLALIO.VO;
 
 namespace ZENLALIO.Assets.Operates
@@ -61,9 +60,12 @@ namespace ZENLALIO.Assets.Operates
 			return op;
 		}
 
+		/// <summary>
+		/// The download runs as a coroutine of the scene's AssetManager.
+		/// </summary>
 		public void Do()
 		{
-			CoroutineRunner.Run(IELoad());
+			AssetManager.I.StartCoroutine(IELoad());
 		}
 
 		IEnumerator IELoad()
