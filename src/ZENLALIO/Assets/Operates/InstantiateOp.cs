@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 using ZENLALIO.Utils;
 using ZENLALIO.VO;
@@ -10,9 +9,9 @@ namespace ZENLALIO.Assets.Operates
 	/// <summary>
 	/// Puts loaded assets into the scene: a bundle under ContentManager's AugmentationObject as the
 	/// 3D action object, the UI bundle as the UI, a movie on the screen or plane, a web asset or
-	/// the web UI in the web view, a notice through AssetManager. Each Do ends with Completed, or
-	/// Failed when it could not be done; a bundle ends with Completed even after Failed, so a queue
-	/// waiting for its bundles goes on.
+	/// the web UI in the web view. Each Do ends with Completed, or Failed when it could not be
+	/// done; a bundle ends with Completed even after Failed, so a queue waiting for its bundles
+	/// goes on.
 	/// </summary>
 	public class InstantiateOp : MonoBehaviour, IAssetOperate
 	{
@@ -24,7 +23,7 @@ namespace ZENLALIO.Assets.Operates
 		ITypedAsset last;
 
 		/// <summary>
-		/// Instantiates the last asset again.
+		/// Instantiates the last asset given to Do(asset) again.
 		/// </summary>
 		public void Do()
 		{
@@ -36,11 +35,6 @@ namespace ZENLALIO.Assets.Operates
 			last = asset;
 			try {
 				switch (asset.type) {
-					case AssetType.Bundle:
-					case AssetType.UI:
-						BundleAsset ba = asset as BundleAsset;
-						StartCoroutine(IELoadBundle(ba));
-						return;
 					case AssetType.Movie:
 						PlayMovie(asset as MovieAsset);
 						break;
@@ -55,9 +49,6 @@ namespace ZENLALIO.Assets.Operates
 					case AssetType.WebUI:
 						UniWebControl.I.OpenWebUI();
 						break;
-					case AssetType.Notice:
-						AssetManager.I.InstanteNotice(asset as NoticeAsset);
-						break;
 					default:
 						throw new ArgumentException("cannot instantiate " + asset.type);
 				}
@@ -68,21 +59,12 @@ namespace ZENLALIO.Assets.Operates
 			Done();
 		}
 
-		IEnumerator IELoadBundle(BundleAsset ba)
-		{
-			string u = ba.Exists ? "file://" + (ba.path.StartsWith("/") ? string.Empty : "/") + ba.path : ba.url;
-			WWW www = new WWW(u);
-			yield return www;
-			Do(ba, www);
-		}
-
 		/// <summary>
 		/// Instantiates a loaded bundle: the UI bundle replaces the objects named "UI"; any other
 		/// bundle goes under AugmentationObject with its attributes applied.
 		/// </summary>
 		public void Do(BundleAsset ba, WWW www)
 		{
-			last = ba;
 			try {
 				AssetBundle bundle = www.assetBundle;
 				if (bundle == null) {
@@ -196,9 +178,6 @@ namespace ZENLALIO.Assets.Operates
 
 		void Done()
 		{
-			if (Progress != null) {
-				Progress(this, 1f);
-			}
 			if (Completed != null) {
 				Completed(this);
 			}
