@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Globalization;
-using Boomlagoon.JSON;
 using ZENLALIO.Assets.Operates;
 using ZENLALIO.DataBase;
 using ZENLALIO.Utils;
@@ -55,24 +53,18 @@ namespace ZENLALIO
 						ac.appid = (int)json.GetNumber("appid");
 					}
 					string url = json.ContainsKey("url") ? json.GetString("url") : null;
-					if (checkApp && onAppUpdate != null && url != null && IsNewer(Text(json, "version"), AppMan.I.ThisVersion)) {
+					if (checkApp && onAppUpdate != null && url != null && IsNewer(json.GetString("version"), AppMan.I.ThisVersion)) {
 						onAppUpdate(url);
 					}
 					if (checkUI) {
 						ac.url = url;
 						if (json.ContainsKey("ui")) {
 							ac.uijson = json.GetObject("ui").ToString();
-							UIAsset ui = ac.ui;
-							if (FileSystemHelper.IsNeedUpdate(ui.path, ui.version)) {
-								aoq.Add(LoadOp.Create(AssetType.UI, ui.dex, ui.url, ui.version, ui.path));
-							}
+							ac.ui.LoadIfNeeded(aoq);
 						}
 						if (json.ContainsKey("webui")) {
 							ac.webuijson = json.GetObject("webui").ToString();
-							WebUIAsset wua = ac.webui;
-							if (FileSystemHelper.IsNeedUpdate(wua.path, wua.version)) {
-								aoq.Add(LoadOp.Create(AssetType.WebUI, wua.dex, wua.url, wua.version, wua.path));
-							}
+							ac.webui.LoadIfNeeded(aoq);
 						}
 						// The cached notice gives way to the new one: the same dex is compared file by
 						// file, another one is released and the new one added.
@@ -103,15 +95,6 @@ namespace ZENLALIO
 					onDone(error == null && json != null);
 				}
 			});
-		}
-
-		static string Text(JSONObject json, string key)
-		{
-			JSONValue v = json.GetValue(key);
-			if (v == null) {
-				return null;
-			}
-			return v.Type == JSONValueType.Number ? v.Number.ToString(CultureInfo.InvariantCulture) : v.Str;
 		}
 
 		/// <summary>

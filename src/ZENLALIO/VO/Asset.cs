@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Boomlagoon.JSON;
 using ZENLALIO.Assets.Operates;
 using ZENLALIO.Utils;
@@ -29,15 +28,11 @@ namespace ZENLALIO.VO
 			version = json.ContainsKey("version") ? (int)json.GetNumber("version") : 0;
 			// Missing attributes read as an empty object, so every attribute takes its default.
 			JSONObject a = json.ContainsKey("attributes") ? json.GetObject("attributes") : null;
-			try {
-				attributes = (T)Activator.CreateInstance(typeof(T), a ?? new JSONObject());
-			} catch (TargetInvocationException e) {
-				throw e.InnerException;
-			}
+			attributes = (T)Activator.CreateInstance(typeof(T), a ?? new JSONObject());
 		}
 
 		public bool Exists {
-			get { return path != null && File.Exists(path); }
+			get { return File.Exists(path); }
 		}
 
 		public abstract AssetType type { get; }
@@ -52,9 +47,7 @@ namespace ZENLALIO.VO
 			if (o == null) {
 				return;
 			}
-			if (FileSystemHelper.IsNeedUpdate(o.path, o.version)) {
-				aopQueue.Add(LoadOp.Create(o.type, o.dex, o.url, o.version, o.path));
-			}
+			o.LoadIfNeeded(aopQueue);
 			if (o.path != path) {
 				aopQueue.Add(new ReferenceOp(o.path, 1));
 				aopQueue.Add(new ReferenceOp(path, -1));
@@ -67,10 +60,20 @@ namespace ZENLALIO.VO
 		/// </summary>
 		public virtual void GenerateReferenceOperate(bool subtract, AssetOperateQueue aopQueue, bool addLoadOp = true)
 		{
-			if (!subtract && addLoadOp && FileSystemHelper.IsNeedUpdate(path, version)) {
-				aopQueue.Add(LoadOp.Create(type, dex, url, version, path));
+			if (!subtract && addLoadOp) {
+				LoadIfNeeded(aopQueue);
 			}
 			aopQueue.Add(new ReferenceOp(path, subtract ? -1 : 1));
+		}
+
+		/// <summary>
+		/// Queues the download of this file when it is missing or older than this version.
+		/// </summary>
+		internal void LoadIfNeeded(AssetOperateQueue aopQueue)
+		{
+			if (FileSystemHelper.IsNeedUpdate(path, version)) {
+				aopQueue.Add(LoadOp.Create(type, dex, url, version, path));
+			}
 		}
 	}
 }
