@@ -1,8 +1,6 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using SimpleSQL;
 using ZENLALIO.VO;
 
@@ -56,21 +54,25 @@ namespace ZENLALIO.DataBase
 			return package != null;
 		}
 
+		/// <summary>
+		/// The use count and version row of a cached file, or null.
+		/// </summary>
+		public static AssetReference QueryReference(string path)
+		{
+			return manager.QueryFirst<AssetReference>("select * from `AssetReference` where `path` = ?", path);
+		}
+
 		public static void InsertOrUpdate(object row)
 		{
 			manager.InsertOrReplace(row);
 		}
 
 		/// <summary>
-		/// Deletes by a row object (its [PrimaryKey] value is used) or by the key itself.
+		/// Deletes the row by its [PrimaryKey] value.
 		/// </summary>
-		public static void Delete<T>(object rowOrKey)
+		public static void Delete<T>(T row)
 		{
-			object key = rowOrKey;
-			if (rowOrKey is T) {
-				key = typeof(T).GetProperties().First(p => p.IsDefined(typeof(PrimaryKeyAttribute), true)).GetValue(rowOrKey, null);
-			}
-			manager.Delete<T>(key);
+			manager.Delete<T>(typeof(T).GetProperties().First(p => p.IsDefined(typeof(PrimaryKeyAttribute), true)).GetValue(row, null));
 		}
 
 		public static List<T> Query<T>(string sql, params object[] args)

@@ -24,7 +24,7 @@ namespace ZENLALIO.Utils
 			if (!File.Exists(path)) {
 				return true;
 			}
-			AssetReference r = DB.Query<AssetReference>("select * from `AssetReference` where `path` = ?", path).FirstOrDefault();
+			AssetReference r = DB.QueryReference(path);
 			return r == null || r.version < version;
 		}
 

@@ -28,11 +28,11 @@ namespace ZENLALIO.Assets.Operates
 		public int dex { get; private set; }
 		/// <summary>Where the file comes from: a URL, or the local path itself.</summary>
 		public string url { get; private set; }
-		/// <summary>The local file: where a download is saved, or the file loaded.</summary>
-		public string path { get; private set; }
-		public int version { get; private set; }
 		public WWW Resource { get; private set; }
 
+		// The local file: where a download is saved, or the file loaded.
+		string path;
+		int version;
 		bool save;
 
 		static List<LoadOp> finished = new List<LoadOp>();
@@ -126,10 +126,7 @@ namespace ZENLALIO.Assets.Operates
 					}
 				}
 			}
-			AssetReference r = DB.Query<AssetReference>("select * from `AssetReference` where `path` = ?", path).FirstOrDefault();
-			if (r == null) {
-				r = new AssetReference(path, 0, version);
-			}
+			AssetReference r = DB.QueryReference(path) ?? new AssetReference(path, 0);
 			r.version = version;
 			DB.InsertOrUpdate(r);
 		}

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using ZENLALIO.DataBase;
 using ZENLALIO.VO;
 
@@ -27,11 +26,7 @@ namespace ZENLALIO.Assets.Operates
 
 		public void Do()
 		{
-			AssetReference r = DB.Query<AssetReference>("select * from `AssetReference` where `path` = ?", path).FirstOrDefault();
-			bool hasRow = r != null;
-			if (!hasRow) {
-				r = new AssetReference(path, 0);
-			}
+			AssetReference r = DB.QueryReference(path) ?? new AssetReference(path, 0);
 			r.count += num;
 
 			if (r.count > 0) {
@@ -44,9 +39,7 @@ namespace ZENLALIO.Assets.Operates
 				if (folder != null && Directory.Exists(folder)) {
 					Directory.Delete(folder, true);
 				}
-				if (hasRow) {
-					DB.Delete<AssetReference>(path);
-				}
+				DB.Delete(r);
 			}
 
 			if (Completed != null) {
