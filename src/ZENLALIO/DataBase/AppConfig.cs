@@ -57,26 +57,14 @@ namespace ZENLALIO.DataBase
 			}
 		}
 
-		static int pendingOpens;
+		internal static int pendingOpens;
 
 		/// <summary>
 		/// Counts one app start. Start calls it before DB.Setup, which then adds it to the row.
 		/// </summary>
 		public void AppOpenInit()
 		{
-			if (DB.appConfig != null) {
-				DB.appConfig.opencount++;
-				DB.InsertOrUpdate(DB.appConfig);
-			} else {
-				pendingOpens++;
-			}
-		}
-
-		internal static int TakeOpens()
-		{
-			int n = pendingOpens;
-			pendingOpens = 0;
-			return n;
+			pendingOpens++;
 		}
 
 		/// <summary>
@@ -85,8 +73,7 @@ namespace ZENLALIO.DataBase
 		/// </summary>
 		public void SetAPPNAME(string name, bool refresh)
 		{
-			string flagged = StringHelper.AddPlatformFlag(string.Empty);
-			DB.appConfig.PublicAPPName = name.EndsWith(flagged) ? name : name + flagged;
+			DB.appConfig.PublicAPPName = StringHelper.AddPlatformFlag(name);
 			DB.InsertOrUpdate(DB.appConfig);
 			if (refresh) {
 				AppMan.I.Check();

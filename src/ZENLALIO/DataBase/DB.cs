@@ -25,7 +25,8 @@ namespace ZENLALIO.DataBase
 
 			appConfig = manager.QueryFirst<AppConfig>("select * from `AppConfig` where `id` = ?", AppConfig.RowId) ?? new AppConfig();
 			// Adds the starts AppOpenInit counted before the database was open.
-			appConfig.opencount += AppConfig.TakeOpens();
+			appConfig.opencount += AppConfig.pendingOpens;
+			AppConfig.pendingOpens = 0;
 			InsertOrUpdate(appConfig);
 		}
 
