@@ -32,37 +32,32 @@ namespace ZENLALIO.Utils
 		/// </summary>
 		public static mStaticVar.AppMod AppModFromString(string s)
 		{
-			return ParseEnum(s, mStaticVar.AppMod.nullM);
+			mStaticVar.AppMod m;
+			if (Enum.TryParse(s, true, out m) && Enum.IsDefined(typeof(mStaticVar.AppMod), m)) {
+				return m;
+			}
+			return mStaticVar.AppMod.nullM;
 		}
 
 		/// <summary>
 		/// The page's orientation codes: 0 portrait, 1 upside down, 2 left, 3 right, 4 not locked
-		/// (auto rotation); also a ScreenOrientation name. Unknown when not recognised.
+		/// (auto rotation). Unknown when not recognised.
 		/// </summary>
 		public static ScreenOrientation OrientFromString(string s)
 		{
-			switch (s == null ? null : s.Trim()) {
+			switch (s) {
 				case "0": return ScreenOrientation.Portrait;
 				case "1": return ScreenOrientation.PortraitUpsideDown;
 				case "2": return ScreenOrientation.LandscapeLeft;
 				case "3": return ScreenOrientation.LandscapeRight;
 				case "4": return ScreenOrientation.AutoRotation;
 			}
-			return ParseEnum(s, ScreenOrientation.Unknown);
-		}
-
-		static T ParseEnum<T>(string s, T fallback) where T : struct
-		{
-			T v;
-			if (s != null && Enum.TryParse(s.Trim(), true, out v) && Enum.IsDefined(typeof(T), v)) {
-				return v;
-			}
-			return fallback;
+			return ScreenOrientation.Unknown;
 		}
 
 		public static string EncodeBase64(string s)
 		{
-			return Convert.ToBase64String(Encoding.UTF8.GetBytes(s ?? string.Empty));
+			return Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
 		}
 
 		/// <summary>
@@ -71,7 +66,7 @@ namespace ZENLALIO.Utils
 		public static string DecodeBase64(string s)
 		{
 			try {
-				return Encoding.UTF8.GetString(Convert.FromBase64String(s ?? string.Empty));
+				return Encoding.UTF8.GetString(Convert.FromBase64String(s));
 			} catch (FormatException) {
 				return string.Empty;
 			}
@@ -91,8 +86,8 @@ namespace ZENLALIO.Utils
 		public static string GetDeviceJsonInfo()
 		{
 			JSONObject o = UserInfo();
-			o.Add("appver", new JSONValue(AppMan.I != null ? AppMan.I.ThisVersion : string.Empty));
-			o.Add("opencount", new JSONValue(DB.appConfig != null ? DB.appConfig.opencount : 0));
+			o.Add("appver", new JSONValue(AppMan.I.ThisVersion));
+			o.Add("opencount", new JSONValue(DB.appConfig.opencount));
 			return o.ToString();
 		}
 
@@ -101,8 +96,8 @@ namespace ZENLALIO.Utils
 			JSONObject o = new JSONObject();
 			o.Add("userid", new JSONValue(UserActionControl.UserID));
 			o.Add("phone", new JSONValue(UserActionControl.UserPhoneNum));
-			o.Add("appname", new JSONValue(DB.appConfig != null ? DB.appConfig.PublicAPPName : null));
-			o.Add("appid", new JSONValue(DB.appConfig != null ? DB.appConfig.appid : 0));
+			o.Add("appname", new JSONValue(DB.appConfig.PublicAPPName));
+			o.Add("appid", new JSONValue(DB.appConfig.appid));
 			o.Add("iora", new JSONValue(AddPlatformFlag(string.Empty)));
 			return o;
 		}
