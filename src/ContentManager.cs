@@ -30,7 +30,6 @@ public class ContentManager : MonoBehaviour {
 	}
 
 	public void ShowObject(bool show){
-		mStaticVar.isARobjectOn = show;
 		AugmentationObject.SetActive(show);
 	}
 

@@ -12,7 +12,7 @@ public partial class MessagePostControl {
 	private const float fadetime = 0.3f;
 
 	void MessageAction(){
-		if(malist == null || malist.Count == 0){
+		if(malist.Count == 0){
 			messagedone = true;
 			return;
 		}

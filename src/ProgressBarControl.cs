@@ -25,9 +25,6 @@ public class ProgressBarControl : MonoBehaviour {
 	/// UIprogressHandler: loaded 2, total 4, p 0.5 shows 37%.
 	/// </summary>
 	public void ShowProgress(int loaded, int total, float p, int enterMode){
-		if(bars == null || bars.Length == 0){
-			return;
-		}
 		int index = Mathf.Clamp(enterMode, 0, bars.Length - 1);
 		for(int i = 0; i < bars.Length; i++){
 			bars[i].SetActive(i == index);
@@ -40,9 +37,6 @@ public class ProgressBarControl : MonoBehaviour {
 	}
 
 	public void HideAll(){
-		if(bars == null){
-			return;
-		}
 		foreach(GameObject bar in bars){
 			bar.SetActive(false);
 		}

@@ -5,7 +5,6 @@
 public enum TargetEntry {
 	Enter_Scan = 0,
 	Enter_Add = 1,
-	Enter_AddEnd = 2,
 	Enter_LoadBack = 3,
 	Enter_Web = 4
 }

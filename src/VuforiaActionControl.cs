@@ -44,12 +44,8 @@ public class VuforiaActionControl : MonoBehaviour {
 			return now;
 		}
 		bool on = flag == 1;
-		if(parts != null){
-			foreach(MonoBehaviour mb in parts){
-				if(mb != null){
-					mb.enabled = on;
-				}
-			}
+		foreach(MonoBehaviour mb in parts){
+			mb.enabled = on;
 		}
 		return on;
 	}

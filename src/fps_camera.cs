@@ -6,18 +6,16 @@ using UnityEngine;
 /// </summary>
 public class fps_camera : MonoBehaviour {
 
-	public PcameraConfig pc;
+	private PcameraConfig pc;
 	private Vector3 offset;
 
 	public void SetController(){
 		pc = mStaticVar.nowPcamConfig;
-		if(Camera.main != null && Camera.main.transform.parent != null){
-			offset = Camera.main.transform.parent.position - transform.position;
-		}
+		offset = Camera.main.transform.parent.position - transform.position;
 	}
 
 	void Update(){
-		if(pc != null && pc.enalbemove && Camera.main != null && Camera.main.transform.parent != null){
+		if(pc.enalbemove){
 			Camera.main.transform.parent.position = transform.position + offset;
 		}
 	}

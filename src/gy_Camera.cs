@@ -6,8 +6,6 @@ using UnityEngine;
 public class gy_Camera : MonoBehaviour {
 
 	void Update(){
-		if(Camera.main != null && Camera.main.transform.parent != null){
-			Camera.main.transform.parent.rotation = transform.rotation;
-		}
+		Camera.main.transform.parent.rotation = transform.rotation;
 	}
 }

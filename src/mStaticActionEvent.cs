@@ -6,11 +6,8 @@ public static class mStaticActionEvent {
 	/// Runs the trigger's entries of that event type, in their order.
 	/// </summary>
 	public static void FireAnActionEvent(EventTriggerType type, EventTrigger trigger){
-		if(trigger == null || trigger.triggers == null){
-			return;
-		}
 		foreach(EventTrigger.Entry entry in trigger.triggers){
-			if(entry.eventID == type && entry.callback != null){
+			if(entry.eventID == type){
 				entry.callback.Invoke(null);
 			}
 		}

@@ -1,16 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Placement settings of a 3D action object; CameraModControl scales the placed object to
-/// ppc.scalevalue. Starts from the current PP config unless the loader sets its own.
+/// Placement settings of a 3D action object, set by the loader from the bundle's PP config;
+/// CameraModControl scales the placed object to ppc.scalevalue.
 /// </summary>
 public class pp_tapcamera : MonoBehaviour {
 
 	public PcameraPosConfig ppc;
-
-	void Awake(){
-		if(ppc == null && mStaticVar.nowPcamPosConfig != null){
-			ppc = mStaticVar.nowPcamPosConfig.Clone();
-		}
-	}
 }

@@ -20,9 +20,7 @@ public class rts_Camera : MonoBehaviour {
 	}
 
 	void Update(){
-		if(Camera.main != null && Camera.main.transform.parent != null){
-			Camera.main.transform.parent.position = transform.position;
-			Camera.main.transform.parent.eulerAngles = transform.eulerAngles;
-		}
+		Camera.main.transform.parent.position = transform.position;
+		Camera.main.transform.parent.eulerAngles = transform.eulerAngles;
 	}
 }
