@@ -52,7 +52,7 @@ namespace ZENLALIO
 					if (json.ContainsKey("appid")) {
 						ac.appid = (int)json.GetNumber("appid");
 					}
-					string url = json.ContainsKey("url") ? json.GetString("url") : null;
+					string url = json.GetString("url");
 					if (checkApp && onAppUpdate != null && url != null && IsNewer(json.GetString("version"), AppMan.I.ThisVersion)) {
 						onAppUpdate(url);
 					}
