@@ -22,7 +22,6 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 
 		public static void Destroy(Object o) { if (!IsNull(o)) Host.destroyQueue.Add(o); }
-		public static void DontDestroyOnLoad(Object o) { }
 		// The only originals here are a bundle's assets: blank GameObjects.
 		public static Object Instantiate(Object original) => new GameObject(original.name + "(Clone)");
 	}
