@@ -43,7 +43,7 @@ public static class Program
 			case "send":
 				GameObject target = GameObject.Find(w[1]);
 				if (target == null) Console.WriteLine("no object " + w[1]);
-				else if (w.Length > 3) target.SendMessage(w[2], w[3]);
+				else if (w.Length > 3) target.SendMessage(w[2], Arg(target, w[2], w[3]));
 				else target.SendMessage(w[2]);
 				Host.RunFrames(1);
 				break;
@@ -67,6 +67,17 @@ public static class Program
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
 		return true;
+	}
+
+	/// <summary>The argument as the receiver takes it, as a button's OnClick holds it typed.</summary>
+	static object Arg(GameObject target, string method, string text)
+	{
+		foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+		{
+			var m = mb.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+			if (m != null && m.GetParameters().Length == 1) return Convert.ChangeType(text, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
+		}
+		return text;
 	}
 
 	static void Show(string name)

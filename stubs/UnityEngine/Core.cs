@@ -93,6 +93,7 @@ namespace UnityEngine
 
 		public Component GetComponent(Type t) => comps.FirstOrDefault(t.IsInstanceOfType);
 		public T GetComponent<T>() { foreach (var c in comps) if (c is T x) return x; return default(T); }
+		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => All(!includeInactive).SelectMany(g => g.comps.OfType<T>()).ToArray();
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
