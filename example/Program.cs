@@ -1,6 +1,7 @@
 // The start: does the host program's part (Unity would load the scene and run the player loop).
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -12,6 +13,9 @@ public static class Program
 		Host.DataPath = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "ar-app-data");
 		Directory.CreateDirectory(Host.DataPath);
 		Scene.Build(gateway);
+		// What the app raises for its host's own listeners: a UDP message, a screen turn.
+		UDPClientControl.SocketRecieveStr += s => Debug.Log("UDP received: " + s);
+		ScreenOrientControl.OrintEvent += o => Debug.Log("OrintEvent " + o);
 		Host.RunFrames(2);
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -74,8 +78,11 @@ public static class Program
 	{
 		foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
 		{
-			var m = mb.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-			if (m != null && m.GetParameters().Length == 1) return Convert.ChangeType(text, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
+			foreach (var m in mb.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			{
+				Type p = m.Name == method && m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+				if (p != null) return p.IsEnum ? Enum.Parse(p, text) : Convert.ChangeType(text, p, System.Globalization.CultureInfo.InvariantCulture);
+			}
 		}
 		return text;
 	}
@@ -86,6 +93,18 @@ public static class Program
 		foreach (GameObject any in Host.AllObjects) if (go == null && any.name == name) go = any;
 		if (go == null) { Console.WriteLine(name + ": not found"); return; }
 		var text = go.GetComponentInChildren<UnityEngine.UI.Text>(true);
-		Console.WriteLine(name + ": active=" + go.activeInHierarchy + " position=" + go.transform.position + (text != null ? " text=" + text.text : ""));
+		// Renderers and colliders the object switches (enabled/all), and its own material's state.
+		Renderer[] rs = go.GetComponentsInChildren<Renderer>(true);
+		Collider[] cs = go.GetComponentsInChildren<Collider>(true);
+		string parts = rs.Length + cs.Length == 0 ? "" : " renderers=" + rs.Count(r => r.enabled) + "/" + rs.Length + " colliders=" + cs.Count(c => c.enabled) + "/" + cs.Length;
+		Material m = go.GetComponent<Renderer>() ? go.GetComponent<Renderer>().sharedMaterial : null;
+		if (m != null)
+		{
+			Vector2 o = m.GetTextureOffset("_MainTex");
+			Vector4 f = m.GetVector("_FlowMapOffset");
+			parts += string.Format(System.Globalization.CultureInfo.InvariantCulture, " material={0} color=({1:F1}, {2:F1}, {3:F1}) offset=({4:F2}, {5:F2}) flow=({6:F2}, {7:F2}, {8:F2})",
+				m.name, m.color.r, m.color.g, m.color.b, o.x, o.y, f.x, f.y, f.z);
+		}
+		Console.WriteLine(name + ": active=" + go.activeInHierarchy + " position=" + go.transform.position + " forward=" + go.transform.forward + (text != null ? " text=" + text.text : "") + parts);
 	}
 }

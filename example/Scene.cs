@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ZENLALIO;
 using ZENLALIO.Assets;
@@ -34,6 +36,13 @@ public static class Scene
 	{
 		GameObject go = Make(name, parent, active);
 		return go.AddComponent<Text>();
+	}
+
+	static UnityEvent Logs(string text)
+	{
+		var e = new UnityEvent();
+		e.AddListener(() => Debug.Log(text));
+		return e;
 	}
 
 	/// <summary>Builds the scene; the components wake when it is complete, and start on the first frame.</summary>
@@ -71,6 +80,32 @@ public static class Scene
 		GameObject ground = Make("Ground");
 		ground.tag = "pos";
 		ground.AddComponent<BoxCollider>().size = new Vector3(100, 0.1f, 100);
+
+		// Image targets: a placeholder mesh turned off, a model and an occluder masked out; a wireframe target; a word.
+		GameObject imageTarget = Make("ImageTarget");
+		imageTarget.AddComponent<Vuforia.ImageTargetBehaviour>();
+		imageTarget.AddComponent<MeshRenderer>();
+		imageTarget.AddComponent<MeshFilter>();
+		imageTarget.AddComponent<Vuforia.TurnOffBehaviour>();
+		imageTarget.AddComponent<Vuforia.DefaultTrackableEventHandler>();
+		GameObject model = Make("Model", imageTarget.transform);
+		model.AddComponent<MeshRenderer>();
+		model.AddComponent<BoxCollider>();
+		GameObject occluder = Make("Occluder", imageTarget.transform);
+		occluder.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material() };
+		occluder.AddComponent<Vuforia.MaskOutBehaviour>().maskMaterial = new Material { name = "mask" };
+		GameObject wireTarget = Make("WireframeTarget");
+		wireTarget.AddComponent<Vuforia.MarkerBehaviour>();
+		wireTarget.AddComponent<Vuforia.WireframeTrackableEventHandler>();
+		GameObject wire = Make("Wireframe", wireTarget.transform);
+		wire.AddComponent<MeshRenderer>();
+		wire.AddComponent<Vuforia.WireframeBehaviour>();
+		GameObject word = Make("WordTarget");
+		word.AddComponent<Vuforia.WordBehaviour>();
+		word.AddComponent<MeshRenderer>();
+		Make("Text", word.transform);
+		word.AddComponent<Vuforia.TurnOffWordBehaviour>();
+		word.AddComponent<Vuforia.DefaultTrackableEventHandler>();
 
 		// The app's managers.
 		GameObject app = Make("AppMan");
@@ -194,6 +229,73 @@ public static class Scene
 		post.defaltwaittime = 3;
 		string messages = Path.Combine(Path.GetDirectoryName(typeof(AppMan).Assembly.Location), "Resources", "messagetext.json");
 		post.messagetext = new TextAsset(File.ReadAllText(messages));
+
+		// Animated meshes: frames 4..6 of a 4x4 sprite sheet, a 2x2 atlas of 32 px frames, a flow map.
+		GameObject sheetObj = Make("Sheet");
+		sheetObj.AddComponent<MeshRenderer>();
+		var sheet = sheetObj.AddComponent<AdvanceAniTexrute>();
+		sheet.totalCells = 16;
+		sheet.fps = 10;
+		sheet.playonce = true;
+		sheet.startclip = 1;
+		sheet.clips = new List<Vector2> { new Vector2(0, 2), new Vector2(4, 6) };
+		sheet.OnFinished = Logs("Sheet finished");
+		sheet.OnStart = new UnityEvent();
+		GameObject atlasObj = Make("Atlas");
+		atlasObj.AddComponent<MeshRenderer>();
+		var atlas = atlasObj.AddComponent<fl_sprite_json>();
+		var frames = new List<string>();
+		for (int i = 0; i < 4; i++) frames.Add("{\"frame\":{\"x\":" + i % 2 * 32 + ",\"y\":" + i / 2 * 32 + ",\"w\":32,\"h\":32}}");
+		atlas.jsons = new TextAsset("{\"frames\":[" + string.Join(",", frames) + "],\"meta\":{\"size\":{\"w\":64,\"h\":64}}}");
+		atlas.jsontexture = new Texture2D(64, 64);
+		atlas.ImageObjs = new[] { atlasObj.transform };
+		atlas.fps = 10;
+		atlas.playonce = true;
+		atlas.startclip = 0;
+		atlas.clips = new List<Vector2> { new Vector2(1, 3), new Vector2(0, 3) };
+		atlas.mOnStartEvent = Logs("Atlas back at its start");
+		atlas.mOnFinishedEvent = Logs("Atlas finished");
+		atlas.mOnForwardFrameEvent = new UnityEvent();
+		atlas.mOnBackwardFrameEvent = new UnityEvent();
+		Make("Flow").AddComponent<MeshRenderer>().gameObject.AddComponent<FlowController>();
+
+		// The proxies a scene's buttons and events call, and objects that face, follow or drop themselves.
+		GameObject proxies = Make("Proxies");
+		var action = proxies.AddComponent<euActionProxy>();
+		action.euaction = mStaticVar.EUACTION.ChangedToL;
+		action.doaction = Logs("euActionProxy ChangedToL");
+		proxies.AddComponent<euAppModProxy>().apmod = mStaticVar.AppMod.P;
+		proxies.AddComponent<euFirstLoadProxy>();
+		proxies.AddComponent<euAssetsProxy>();
+		var cameraSet = proxies.AddComponent<euCameraSetProxy>();
+		cameraSet.L = cameraMod.def3DLconfig.Clone();
+		cameraSet.L.distance = 5;
+		cameraSet.P = cameraMod.defPconfig.Clone();
+		cameraSet.PP = cameraMod.defPPosconfig.Clone();
+		var paint = proxies.AddComponent<euColandTexProxy>();
+		paint.trs = new[] { Make("Painted", proxies.transform).AddComponent<MeshRenderer>().transform };
+		paint.mt = new Material { name = "painted" };
+		paint.col = new Color(1, 0, 0, 1);
+		paint.tex = new Texture2D(2, 2);
+		var select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+		select.callback.AddListener(e => Debug.Log("EventTrigger Select"));
+		proxies.AddComponent<EventTrigger>().triggers.Add(select);
+		proxies.AddComponent<euEnventTriggerProxy>();
+		var note = proxies.AddComponent<euMessageProxy>();
+		note.messageButtonAction = Logs("euMessageProxy button");
+		note.staytime = 3;
+		note.Buttonlink = "";
+		var appName = proxies.AddComponent<euAppNameProxy>();
+		appName.appname = "other";
+		appName.RefreshApp = true;
+		GameObject looking = Make("Look");
+		looking.transform.position = new Vector3(3, 0, 4);
+		looking.AddComponent<look>();
+		GameObject lookCam = Make("LookCamera");
+		lookCam.transform.position = new Vector3(0, 3, 4);
+		lookCam.AddComponent<euLookCameraProxy>().FullLook = true;
+		Make("CameraFollow").AddComponent<euCameraPosProxy>();
+		Make("Splash").AddComponent<DestroyGameObj>();
 		foreach (GameObject root in roots) root.SetActive(true);
 	}
 }
