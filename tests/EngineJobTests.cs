@@ -108,13 +108,11 @@ public class EngineJobTests
 			sheet.pingpong = true;
 			Assert.Equal(new[] { V(0, .75f), V(.25f, .75f), V(.5f, .75f), V(.25f, .75f), V(0, .75f) }, Play(m, sheet.OnFinished, () => sheet.playClip(0)));
 
-			// A 2x2 atlas of 32 px frames; clip 1..3 forward once, then clip 0..3 back.
+			// The scene's 2x2 atlas of 32 px frames; clip 1..3 forward once, then clip 0..3 back.
 			var atlasObj = new GameObject("atlas");
 			Material am = atlasObj.AddComponent<MeshRenderer>().material;
 			var atlas = atlasObj.AddComponent<fl_sprite_json>();
-			var frames = new List<string>();
-			for (int i = 0; i < 4; i++) frames.Add("{\"frame\":{\"x\":" + i % 2 * 32 + ",\"y\":" + i / 2 * 32 + ",\"w\":32,\"h\":32}}");
-			atlas.jsons = new TextAsset("{\"frames\":[" + string.Join(",", frames) + "],\"meta\":{\"size\":{\"w\":64,\"h\":64}}}");
+			atlas.jsons = GameObject.Find("Atlas").GetComponent<fl_sprite_json>().jsons; // the scene's atlas
 			atlas.jsontexture = new Texture2D(64, 64);
 			atlas.ImageObjs = new[] { atlasObj.transform };
 			atlas.fps = 10; atlas.playonce = true; atlas.startclip = 0;
