@@ -40,6 +40,7 @@ public class ContentTests
 			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
 			Scan("http://127.0.0.1/x?xname=p1");
 			Assert.True(app.RunUntilLogged("dex:1 hash:h1 name:p1"));
+			Assert.True(ContentManager.I.AugmentationObject.activeSelf); // a scan's content is shown
 			AssetPackage row;
 			Assert.True(DB.QueryAssetPackage(out row, new Hashtable { { "dex", 1 } }));
 			foreach (string f in new[] { "bundle/box/box.unity3d", "bundle/box/box.bytes", "movie/film.7z", "thumbnails/thumb.png" }) Assert.Equal(1, Refs(app, f));

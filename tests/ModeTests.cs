@@ -175,15 +175,20 @@ public class ModeTests
 			Assert.False(Active("AugmentationObject") || mStaticVar.IsTracking);
 			Assert.Contains(mStaticVar.EUACTION.FrameMarkerTrackingLost, actions);
 
-			// In TT a code is read only while the frame marker is tracked.
+			// In TT a code is read only while the frame marker is tracked; its content shows while it is.
+			string data = System.IO.Path.Combine(app.GatewayData, "gateway.json");
+			System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(data).Replace("\"movieinit\": [21],", ""));
 			AppModControl.I.ChangeAppModTo(M.TT);
 			App.ShowCode("xname=p1");
 			app.RunUntil(() => false, 3);
 			Assert.False(app.Logged("ScannedQRCode"));
 			Program.Run("track FrameMarker found");
 			Assert.True(Active("AugmentationObject"));
-			Assert.True(app.RunUntil(() => mStaticVar.Now3dActionObj != null));
+			Assert.True(app.RunUntilLogged("dex:1 hash:h1"));
 			Assert.True(app.Logged("ScannedQRCode: xname=p1"));
+			Assert.True(Active("box(Clone)"));
+			Program.Run("track FrameMarker lost");
+			Assert.False(Active("box(Clone)"));
 		}
 	}
 

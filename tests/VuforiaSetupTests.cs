@@ -66,9 +66,9 @@ public class VuforiaSetupTests
 			var wire = wireChild.AddComponent<WireframeBehaviour>();
 			Host.RunFrames(1);
 
-			Program.Run("track target lost");
-			Program.Run("track wireTarget lost");
+			// Nothing is tracked yet: every handler, the scene's own too, starts with its content hidden.
 			Assert.False(renderer.enabled || collider.enabled || wireRenderer.enabled || wire.enabled);
+			Assert.False(GameObject.Find("Model").GetComponent<Renderer>().enabled);
 			Assert.True(app.Logged("Trackable target lost"));
 			Program.Run("track target found");
 			Program.Run("track wireTarget found");

@@ -14,14 +14,16 @@ namespace Vuforia
         public enum Status { NOT_FOUND, UNKNOWN, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         private readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
-        private Status status = Status.UNKNOWN;
+        private Status status = Status.NOT_FOUND; // nothing is tracked until the start sets it
 
         // Named after its GameObject.
         public string TrackableName { get { return gameObject.name; } }
 
+        // A new handler hears the current status at once, so it starts in step with the trackable.
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
         {
             handlers.Add(handler);
+            handler.OnTrackableStateChanged(Status.UNKNOWN, status);
         }
 
         public void SetStatus(Status s)
