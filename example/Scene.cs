@@ -65,6 +65,7 @@ public static class Scene
 		pRoot.gameObject.AddComponent<fps_camera>().enabled = false;
 		Transform pPivot = Make("P_CameraPivot", pRoot).transform;
 		GameObject pControl = Make("P_CameraControl", pPivot);
+		pControl.transform.localEulerAngles = new Vector3(30, 0, 0); // a phone held tilted at the floor
 		pControl.AddComponent<gy_Camera>().enabled = false;
 
 		// Vuforia: the AR camera, a frame marker with its content, and the surface PP places objects on.
@@ -79,6 +80,7 @@ public static class Scene
 		GameObject augmentation = Make("AugmentationObject", marker.transform);
 		GameObject ground = Make("Ground");
 		ground.tag = "pos";
+		ground.transform.position = new Vector3(0, -1.5f, 0);
 		ground.AddComponent<BoxCollider>().size = new Vector3(100, 0.1f, 100);
 
 		// Image targets: a placeholder mesh turned off, a model and an occluder masked out; a wireframe target; a word.

@@ -73,13 +73,11 @@ public class ModeTests
 			Assert.True(Active("lcam_bt") && !Active("fullview_bt"));
 			Assert.False(v.VideoBackgroundOn);
 
-			// PP puts the object where the camera looks at the surface tagged pos, scaled by its PP config.
-			GameObject.Find("Ground").transform.position = new Vector3(0, -1, 0);
-			cam.P_CameraControl.localEulerAngles = new Vector3(45, 0, 0);
+			// PP puts the object where the camera, tilted 30 degrees down, meets the surface tagged pos 1.5 below, scaled by its PP config.
 			AppModControl.I.ChangeAppModTo(M.PP);
 			app.RunUntil(() => false, 2);
-			Assert.Equal(-0.95f, obj.position.y, 2);
-			Assert.Equal(0.95f, obj.position.z, 2);
+			Assert.Equal(-1.45f, obj.position.y, 2);
+			Assert.Equal((float)(1.45 / System.Math.Tan(System.Math.PI / 6)), obj.position.z, 2);
 			Assert.Equal(1.5f, obj.localScale.x, 2);
 			Assert.Equal(1f, VolActionControl.I.MovieAudio.volume, 2);
 			// ...or at the stored temporary position, once.

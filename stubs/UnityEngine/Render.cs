@@ -80,6 +80,8 @@ namespace UnityEngine
 			var t = transform; point = Vector3.zero;
 			var o = t.InverseTransformPoint(ray.origin); var e = t.InverseTransformPoint(ray.origin + ray.direction) - o;
 			float[] oo = { o.x, o.y, o.z }, dd = { e.x, e.y, e.z }, half = { size.x / 2, size.y / 2, size.z / 2 };
+			// As in the engine, a box that holds the ray's origin is not hit.
+			if (Math.Abs(oo[0]) <= half[0] && Math.Abs(oo[1]) <= half[1] && Math.Abs(oo[2]) <= half[2]) return false;
 			float tmin = 0, tmax = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
 			{
