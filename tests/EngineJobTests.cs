@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -49,6 +50,7 @@ public class EngineJobTests
 			ScreenOrientation P = ScreenOrientation.Portrait, L = ScreenOrientation.LandscapeLeft, R = ScreenOrientation.LandscapeRight;
 			var seen = new List<ScreenOrientation>();
 			ScreenOrientControl.OrintEvent += o => seen.Add(o);
+			app.ClearLog();
 			GameObject appMan = GameObject.Find("AppMan");
 			System.Action<ScreenOrientation> turn = o => { Host.DeviceOrientation = o; Host.RunFrames(3); };
 			turn(L);
@@ -62,10 +64,14 @@ public class EngineJobTests
 			appMan.SendMessage("UnlockOrient");
 			Host.RunFrames(3);
 			ScreenOrientControl.I.LockOrientTo(P);
-			ScreenOrientControl.I.LockOrientTo(L);
+			app.Web("uniwebview://?xorient=2");
 			turn(R);
+			app.Web("uniwebview://?xorient=9"); // no such code: nothing turns
+			Host.RunFrames(3);
 			Assert.Equal(new[] { L, R, P, L }, seen.ToArray());
 			Assert.Equal(L, Screen.orientation);
+			// The page hears of each turn between portrait and landscape once.
+			Assert.Equal(new[] { "False", "True", "False" }, app.Log.Where(l => l.StartsWith("JS: IsPortrait(")).Select(l => l.Substring(15, l.Length - 16)));
 		}
 	}
 

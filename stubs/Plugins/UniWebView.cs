@@ -41,6 +41,7 @@ public class UniWebView : MonoBehaviour
     private string loadedUrl, previousUrl;
     private volatile string result; // null while the check runs, "" when the page exists, else the error
     private volatile int loads;
+    private UniWebViewOrientation? reported; // what InsetsForScreenOreitation was last asked with
 
     public void SetShowSpinnerWhenLoading(bool show) { }
     public void ShowToolBar(bool animate) { toolBarShow = true; }
@@ -50,8 +51,25 @@ public class UniWebView : MonoBehaviour
     public void Show()
     {
         Current = this;
+        AskInsets();
+    }
+
+    // Once shown, the view asks its handler again whenever the screen turns between portrait and landscape.
+    void Update()
+    {
+        if (reported != null && reported != OrientationNow()) AskInsets();
+    }
+
+    private void AskInsets()
+    {
+        reported = OrientationNow();
         if (InsetsForScreenOreitation != null)
-            insets = InsetsForScreenOreitation(this, Screen.width < Screen.height ? UniWebViewOrientation.Portrait : UniWebViewOrientation.LandScape);
+            insets = InsetsForScreenOreitation(this, reported.Value);
+    }
+
+    private static UniWebViewOrientation OrientationNow()
+    {
+        return Screen.width < Screen.height ? UniWebViewOrientation.Portrait : UniWebViewOrientation.LandScape;
     }
 
     public void Load()

@@ -243,8 +243,10 @@ namespace UnityEngine
 	public static class Screen
 	{
 		static ScreenOrientation requested = ScreenOrientation.Portrait;
-		public static int width => 720;
-		public static int height => 1280;
+		// A phone's 720 x 1280 screen, turned while the orientation in force is a landscape one.
+		static bool Landscape => orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight;
+		public static int width => Landscape ? 1280 : 720;
+		public static int height => Landscape ? 720 : 1280;
 		/// <summary>Reads the device's orientation while set to AutoRotation, else the one set.</summary>
 		public static ScreenOrientation orientation
 		{
