@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class GetGPS : MonoBehaviour {
 
-	public bool isRunning = false;
-
 	private static GetGPS instance;
 	public static GetGPS I{
 		get{
@@ -19,12 +17,12 @@ public class GetGPS : MonoBehaviour {
 	}
 
 	public void StartGPS(){
-		isRunning = true;
+		Input.location.Start();
 		Debug.Log("GPS started");
 	}
 
 	public void StopGPS(){
-		isRunning = false;
+		Input.location.Stop();
 		Debug.Log("GPS stopped");
 	}
 }

@@ -17,11 +17,13 @@ public class WebTests
 			Assert.True(AppMan.I.addObj);
 			Assert.Equal(mStaticVar.ScanMod.BarOnly, mStaticVar.NowScanMod);
 			Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
-			Assert.True(GetGPS.I.isRunning);
+			Assert.Equal(LocationServiceStatus.Running, Input.location.status);
 			app.ClearLog();
-			app.Web("uniwebview://open?xgetinfo=1&xdoaction=AppMan,StopGPS");
+			app.Web("uniwebview://open?xgetinfo=1&xgps=0");
 			Assert.True(app.Logged("JS: DeviceInfoInit({\"userid\":\"u9\",\"phone\":\"123\""));
-			Assert.False(GetGPS.I.isRunning);
+			Assert.Equal(LocationServiceStatus.Stopped, Input.location.status);
+			app.Web("uniwebview://open?xdoaction=AppMan,StartGPS");
+			Assert.Equal(LocationServiceStatus.Running, Input.location.status);
 			app.Web("uniwebview://open?xadd=0&xhash=h2");
 			Assert.False(AppMan.I.addObj);
 			Assert.True(app.RunUntilLogged("name:p2 bundle:0 web:1 notice:0 movie:0 enterMode:4"));

@@ -69,6 +69,7 @@ namespace UnityEngine
 			Scene.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			OnFrame = null; clock = 0; FrameCount = 0; QuitRequested = false;
 			DeviceOrientation = ScreenOrientation.Portrait; Screen.orientation = ScreenOrientation.Portrait; PlayerPrefs.loadedFrom = null;
+			Input.location = new LocationService();
 		}
 		internal static void Quit() { QuitRequested = true; foreach (var mb in Live<MonoBehaviour>()) Call(mb, "OnApplicationQuit"); }
 
@@ -258,6 +259,25 @@ namespace UnityEngine
 	public static class Handheld
 	{
 		public static void Vibrate() => Host.Log?.Invoke("Vibrate");
+	}
+
+	public enum LocationServiceStatus { Stopped, Running }
+
+	/// <summary>A device's location service: it reads no position here; a change of status is logged.</summary>
+	public class LocationService
+	{
+		public LocationServiceStatus status { get; private set; }
+		public void Start() => Set(LocationServiceStatus.Running);
+		public void Stop() => Set(LocationServiceStatus.Stopped);
+		void Set(LocationServiceStatus s)
+		{
+			if (status != s) Host.Log?.Invoke("Location service " + (status = s));
+		}
+	}
+
+	public static class Input
+	{
+		public static LocationService location { get; internal set; } = new LocationService();
 	}
 
 	public class AndroidJavaObject
