@@ -191,6 +191,7 @@ public static class Scene
 		appMan.ChooseGateWays = new List<string> { gateway };
 		appMan.ThisStartname = StartName;
 		appMan.ThisVersion = Version;
+		appMan.ThisIsChangeUIApp = true; // the page sets the public app name whose UI it shows
 		appMan.weborient = ScreenOrientation.Portrait;
 		appMan.orent3d = ScreenOrientation.Portrait;
 

@@ -70,11 +70,16 @@ public class StartTests
 			Host.RunSeconds(1);
 			Assert.False(app.Logged("CheckAPPAndUIUpdate"));
 
-			// An app whose UI follows its public name checks the UI under the new one.
-			AppMan.I.ThisIsChangeUIApp = true;
-			app.Web("uniwebview://open?xrefreshappname=demo2");
-			Assert.True(app.RunUntilLogged("CheckUIupdate appname: demo2_a"));
-			Assert.Equal("demo2_a", DB.Query<AppConfig>("select * from `AppConfig`")[0].PublicAPPName);
+			// The start's app shows the UI of its public name: the refresh checks it under the new one,
+			// and the open page reloads the shop's web UI; the next start checks it there again.
+			app.Web("uniwebview://open?xrefreshappname=shop");
+			Assert.True(app.RunUntilLogged("CheckAPPAndUIUpdate appname: demo_a"));
+			Assert.True(app.RunUntilLogged("CheckUIupdate appname: shop_a"));
+			Assert.True(app.RunUntilLogged("JS: DeviceInfoInit("));
+			Assert.Contains("shop app", File.ReadAllText(new System.Uri(UniWebView.Current.url).LocalPath));
+			Assert.Equal("shop_a", DB.Query<AppConfig>("select * from `AppConfig`")[0].PublicAPPName);
+			app.Restart();
+			Assert.True(app.RunUntilLogged("CheckUIupdate appname: shop_a"));
 		}
 	}
 }

@@ -87,7 +87,9 @@ public class Gateway
 		if (action == "test") return "{\"ok\":1}";
 		var d = JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "gateway.json"), Encoding.UTF8));
 		JToken hit = null;
-		if (action == "check") hit = d["app"];
+		string appname;
+		// An app name listed under apps gets its own entry; any other name, or none, the default app.
+		if (action == "check") hit = (form.TryGetValue("appname", out appname) ? d["apps"]?[appname] : null) ?? d["app"];
 		else if (action == "scan")
 		{
 			string key = new[] { "dex", "name", "hash", "qrcode", "barcode" }.FirstOrDefault(form.ContainsKey);
