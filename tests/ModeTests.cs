@@ -73,7 +73,8 @@ public class ModeTests
 			Assert.True(Active("lcam_bt") && !Active("fullview_bt"));
 			Assert.False(v.VideoBackgroundOn);
 
-			// PP puts the object where the camera, tilted 30 degrees down, meets the surface tagged pos 1.5 below, scaled by its PP config.
+			// PP puts the object where the camera, tilted 30 degrees down, meets the surface tagged pos
+			// 1.5 below, scaled by its PP config.
 			AppModControl.I.ChangeAppModTo(M.PP);
 			app.RunUntil(() => false, 2);
 			Assert.Equal(-1.45f, obj.position.y, 2);
