@@ -96,7 +96,7 @@ public class AdvanceAniTexrute : MonoBehaviour {
         if (randomframe)
             index = UnityEngine.Random.Range(contmin, contmax);
         else
-            index = Mathf.Clamp(startframe, contmin, contmax);
+            index = Mathf.Clamp(startframe, contmin, contmax - 1);
     }
 
     private void setrandomFps(float fp)

@@ -278,7 +278,7 @@ public class AppModControl : MonoBehaviour
 				case  mStaticVar.AppMod.Scan :
 					ScanModControl.I.ShowScanChooseButtons();
 					if(euUIControl.I != null && euUIControl.I.uidic.ContainsKey("scan")
-						&& mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly || mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly)					
+						&& (mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly || mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly))					
 					{
                         VuforiaActionControl.I.SetEnabledVuforia(2, 1, 1, 1);
 					}

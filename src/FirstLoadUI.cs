@@ -23,24 +23,29 @@ public class FirstLoadUI : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Instantiates every asset in the bundle and names each copy "UI"; assets that are not
-	/// GameObjects make the cast yield null.
+	/// Instantiates every asset in the bundle and names each GameObject copy "UI"; other assets
+	/// make the cast yield null and keep their names.
 	/// </summary>
 	IEnumerator IELoadUI(string url){
 		WWW assetWWW = new WWW(url);
         yield return assetWWW;
 
 		AssetBundle bundle = assetWWW.assetBundle;
+		if (bundle == null) {
+			assetWWW.Dispose();
+			yield break;
+		}
         AssetBundleRequest request = bundle.LoadAllAssetsAsync();
 
         for (int i = 0; i < request.allAssets.Length; i++)
         {
 			GameObject ga = Instantiate(request.allAssets[i]) as GameObject;
-			ga.name = "UI";
+			if (ga != null) ga.name = "UI";
 			
         }
         // false keeps the instantiated objects alive while releasing the bundle itself.
         bundle.Unload(false);
+		assetWWW.Dispose();
 	}
 
 }

@@ -29,10 +29,12 @@ public class PhotoActionControl : MonoBehaviour
 
     /// <summary>
     /// The native plugin reports the photo folder back through androidCallback on this object,
-    /// found by its transform name, so the name must stay stable.
+    /// found by its transform name, so the name must stay stable. Until it does (and where there
+    /// is no such plugin) photos go to the app's data folder.
     /// </summary>
     void Awake()
     {
+        photoPath = Application.persistentDataPath;
         string className = "com.syderel.cloudcard.UnityPlugin";
         AndroidJavaClass cls = new AndroidJavaClass(className);
         cls.CallStatic("CreatArPath", new object[] {"_ARPhoto",this.transform.name});
@@ -40,8 +42,7 @@ public class PhotoActionControl : MonoBehaviour
 
     void androidCallback(string str)
     {
-        // Folder used as the base of every saved path; until this arrives saves are written
-        // relative to an empty prefix.
+        // Folder used as the base of every saved path from now on.
         photoPath = str;
     }
 

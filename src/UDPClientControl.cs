@@ -16,8 +16,8 @@ public class UDPClientControl : MonoBehaviour
     public static Socket newsock;
     //接收数据的线程
     Thread rcv;
-    private bool recivebyte;
-    private string recivestring;
+    //接收线程收到、主线程尚未分发的消息
+    private readonly System.Collections.Generic.Queue<string> recivestrings = new System.Collections.Generic.Queue<string>();
 
     // 接受消息委托
     public delegate void recievemessage(string str);
@@ -82,9 +82,14 @@ public class UDPClientControl : MonoBehaviour
 
     void Update()
     {
-        if (recivebyte)
+        string[] recived;
+        lock (recivestrings)
         {
-            recivebyte = false;
+            recived = recivestrings.ToArray();
+            recivestrings.Clear();
+        }
+        foreach (string recivestring in recived)
+        {
             if (SocketRecieveStr!=null) SocketRecieveStr(recivestring);
         }
     }
@@ -119,10 +124,16 @@ public class UDPClientControl : MonoBehaviour
             }
 
             {
-                //接受数据并获取数据长度
-                recv = newsock.ReceiveFrom(data, ref Remote);
-                recivestring = ecd.GetString(data, 0, recv);
-                recivebyte = true;
+                //接受数据并获取数据长度; 套接字被关闭时线程结束
+                try
+                {
+                    recv = newsock.ReceiveFrom(data, ref Remote);
+                }
+                catch (System.Exception e) when (e is SocketException || e is System.ObjectDisposedException)
+                {
+                    return;
+                }
+                lock (recivestrings) recivestrings.Enqueue(ecd.GetString(data, 0, recv));
                 if (callbackINFO.Length > 0)
                 {
                     byte[] bk = ecd.GetBytes(callbackINFO);
@@ -151,6 +162,10 @@ public class UDPClientControl : MonoBehaviour
             if (sendmark < 2)
             {
                 mSendMessage(ip, port, Mes);
+            }
+            else
+            {
+                sendmark = 0;
             }
         }
     }

@@ -29,6 +29,9 @@ public class UniWebControl : MonoBehaviour
     //本地包是否（打开新）UI页面
     public bool iswebui = false;
 
+    //页面xdoaction可调用的 "物体,方法"
+    public string[] xdoactionAllowed = new string[0];
+
     // 此W是否可见
     private bool iswebshow = false;
 
@@ -429,16 +432,17 @@ public class UniWebControl : MonoBehaviour
             UserActionControl.UserID = message.args["setuserid"];
         }
 
-        if (message.args.ContainsKey("xdoaction"))        //执行任意方法   wutu,"SWITCH_ONOFF_ACTION"
+        if (message.args.ContainsKey("xdoaction"))        //执行xdoactionAllowed中列出的方法   wutu,"SWITCH_ONOFF_ACTION"
         {
             string[] xdoactiongroup = message.args["xdoaction"].Split(',');
-            if (xdoactiongroup.Length == 2)
+            GameObject doobj = xdoactiongroup.Length < 2 || System.Array.IndexOf(xdoactionAllowed, xdoactiongroup[0] + "," + xdoactiongroup[1]) < 0 ? null : GameObject.Find(xdoactiongroup[0]);
+            if (doobj != null && xdoactiongroup.Length == 2)
             {
-                GameObject.Find(xdoactiongroup[0]).SendMessage(xdoactiongroup[1], SendMessageOptions.DontRequireReceiver);
+                doobj.SendMessage(xdoactiongroup[1], SendMessageOptions.DontRequireReceiver);
             }
-            else if (xdoactiongroup.Length == 3)
+            else if (doobj != null && xdoactiongroup.Length == 3)
             {
-                GameObject.Find(xdoactiongroup[0]).SendMessage(xdoactiongroup[1], ZENLALIO.Utils.StringHelper.TryGetValue(xdoactiongroup[2]), SendMessageOptions.DontRequireReceiver);
+                doobj.SendMessage(xdoactiongroup[1], ZENLALIO.Utils.StringHelper.TryGetValue(xdoactiongroup[2]), SendMessageOptions.DontRequireReceiver);
             }
         }
 
@@ -625,7 +629,7 @@ public class UniWebControl : MonoBehaviour
     void SetOrient3D()
     {
         euUIControl.I.ShowWebBG(false);
-        PhotoUIActionControl.I.OrientAction(AppMan.I.weborient);
+        PhotoUIActionControl.I.OrientAction(AppMan.I.orent3d);
         mStaticVar.NowOritation = AppMan.I.weborient;
         if (AppMan.I.orent3d == ScreenOrientation.AutoRotation)
         {
@@ -747,7 +751,7 @@ public class UniWebControl : MonoBehaviour
         {
             if (_webView != null)
             {
-                EvaluatingJavaScript("IsPortrait(True)");
+                EvaluatingJavaScript("IsPortrait(true)");
                 return GetUniWebViewEdgeInsets(_rec);
             }
             return null;
@@ -756,7 +760,7 @@ public class UniWebControl : MonoBehaviour
         {
             if (_webView != null)
             {
-                EvaluatingJavaScript("IsPortrait(False)");
+                EvaluatingJavaScript("IsPortrait(false)");
                 return GetUniWebViewEdgeInsets(_rec);
             }
             return null;

@@ -81,7 +81,7 @@ public class UniWebViewEdgeInsets {
 	/// <param name="inset2">The instance in equation right-hand side.</param>
 	/// <returns><c>true</c> if equal; otherwise <c>false</c>.</returns>
 	public static bool operator == (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2) {
-		return inset1.Equals (inset2);
+		return object.Equals (inset1, inset2);
 	}
 	
 	/// <summary>
@@ -91,7 +91,7 @@ public class UniWebViewEdgeInsets {
 	/// <param name="inset2">The instance in equation right-hand side.</param>
 	/// <returns><c>true</c> if not equal; otherwise <c>false</c>.</returns>
 	public static bool operator != (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2) {
-		return !inset1.Equals (inset2);
+		return !object.Equals (inset1, inset2);
 	} 
 }
 
@@ -104,7 +104,7 @@ public struct UniWebViewMessage {
 	/// Initializes a new instance of the <see cref="UniWebViewMessage"/> struct by passing the raw URI.
 	/// </summary>
 	/// <param name="rawMessage">Raw message.</param>
-	public UniWebViewMessage(string rawMessage) {
+	public UniWebViewMessage(string rawMessage) : this() {
 		this.rawMessage = rawMessage;
 
 		// Everything after the first "://" is concatenated without the separator before the query

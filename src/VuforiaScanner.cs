@@ -102,11 +102,17 @@ using ZENLALIO;
 											UnityEngine.Debug.LogWarning("ScannedQRCode: " + data.Text);
 											Scaned(data.Text,true);
 										}
-										if((data.BarcodeFormat != com.google.zxing.BarcodeFormat.QR_CODE && mStaticVar.NowScanMod == mStaticVar.ScanMod.All) || mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly)
+										else if((data.BarcodeFormat != com.google.zxing.BarcodeFormat.QR_CODE && mStaticVar.NowScanMod == mStaticVar.ScanMod.All) || mStaticVar.NowScanMod == mStaticVar.ScanMod.BarOnly)
 										{
 											UnityEngine.Debug.LogWarning("ScannedBarCode :" + data.Text);
 											Scaned(data.Text,false);
-										}					
+										}
+										else
+										{
+											// A code read while only images are wanted is passed
+											// over, and scanning resumes after the cooldown.
+											witdecode();
+										}
 									}
 										);
 									

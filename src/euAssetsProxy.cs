@@ -12,6 +12,9 @@ public class euAssetsProxy : MonoBehaviour {
 		AppMan.I.addObj = addone;
 	}
     public void LoadContentDex(string dex) {
+        if(enter == (int)TargetEntry.Enter_Web) {
+            mStaticVar.IsWebBack = true;
+        }
         AppMan.I.LoadAsset(DataParseCommon.DexArg.dex.ToString(), dex, enter);
         // Runs after LoadAsset, so it applies whatever LoadAsset may have set before.
         SetAddObj(addobj);

@@ -32,8 +32,9 @@ public class euColandTexProxy : MonoBehaviour {
             }
             if(t.GetComponent<RawImage>()) {
                 t.GetComponent<RawImage>().color = col;
-                // A RawImage material is tinted as well as the image colour.
-                if(t.GetComponent<RawImage>().material != null) {
+                // A RawImage's own material is tinted as well as the image colour; the shared
+                // default UI material is left alone.
+                if(t.GetComponent<RawImage>().material != t.GetComponent<RawImage>().defaultMaterial) {
                     t.GetComponent<RawImage>().material.color = col;
                 }
             }
@@ -47,7 +48,7 @@ public class euColandTexProxy : MonoBehaviour {
             }
             if(t.GetComponent<RawImage>()) {
                 t.GetComponent<RawImage>().texture = tex;
-                if(t.GetComponent<RawImage>().material != null) {
+                if(t.GetComponent<RawImage>().material != t.GetComponent<RawImage>().defaultMaterial) {
                     t.GetComponent<RawImage>().material.mainTexture = tex;
                 }
             }

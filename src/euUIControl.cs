@@ -208,8 +208,10 @@ public class euUIControl : MonoBehaviour {
         if (uidic["main"].obj != null && uidic["main"].obj.GetComponent<CanvasGroup>() != null)
         {
             uidic["main"].obj.SetActive(true);
-            // SetActive comes first because a tween on an inactive object shows nothing; the fade
+            // SetActive comes first because a tween on an inactive object shows nothing; a hide
+            // still fading is stopped, so its completion cannot deactivate the panel, and the fade
             // then takes alpha back to 1.
+            DOTween.Kill(uidic["main"].obj.GetComponent<CanvasGroup>());
             uidic["main"].obj.GetComponent<CanvasGroup>().DOFade(1, 0.5f).SetEase(Ease.InQuad);
 
             uidic["main"].triggerinfo = true;

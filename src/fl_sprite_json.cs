@@ -200,7 +200,7 @@ public class fl_sprite_json : MonoBehaviour {
 			// The int Random.Range excludes its max, so this stays within [contmin, contmax).
 			index = Random.Range(contmin,contmax);
 		}else{
-			index = (int)Mathf.Clamp(startframe, contmin, contmax);
+			index = (int)Mathf.Clamp(startframe, contmin, contmax - 1);
 		}
 	}
 	
@@ -414,6 +414,10 @@ public class fl_sprite_json : MonoBehaviour {
 
 	public fl_sprite_json meRePlay  ()
 	{
+		// Replays the clip from its first frame forward, whatever an earlier forward or backward
+		// play left in startframe and reverse.
+		startframe = contmin;
+		reverse = false;
 		SetNumberTo(contmin);
 		mePlayAnimation();
 		return this;
@@ -424,6 +428,8 @@ public class fl_sprite_json : MonoBehaviour {
 		startclip = _startclip;
 		contmax = (int) Mathf.Clamp(clips[startclip].y+1, 0, FramCount);
 		contmin = (int) clips[startclip].x;
+		startframe = contmin;
+		reverse = false;
 		SetNumberTo(contmin);
 		mePlayAnimation();
 		return this;
@@ -436,6 +442,8 @@ public class fl_sprite_json : MonoBehaviour {
 	
 	public void RePlay  ()
 	{
+		startframe = contmin;
+		reverse = false;
 		SetNumberTo(contmin);
 		playAnimation();
 	}
@@ -445,6 +453,8 @@ public class fl_sprite_json : MonoBehaviour {
 		startclip = _startclip;
 		contmax = (int) Mathf.Clamp(clips[startclip].y+1, 0, FramCount);
 		contmin = (int) clips[startclip].x;
+		startframe = contmin;
+		reverse = false;
 		SetNumberTo(contmin);
 		playAnimation();
 	}
@@ -704,7 +714,7 @@ public class fl_sprite_json : MonoBehaviour {
 							mOnStartEvent.Invoke();
 						}
 					}else{
-						index = contmin;
+						index = contmax-1;
 					}
 				}
 			}else{

@@ -109,15 +109,20 @@ public class ContentTests
 			var data = JObject.Parse(File.ReadAllText(json));
 			var content = (JObject)data["packages"][0]["content"];
 			content["bundle"][0]["attributes"]["scriptv"] = 2;
+			data["packages"][1]["content"]["thumbnail"] = "{base}/files/thumb2.png";
+			File.Copy(Path.Combine(app.GatewayData, "files/thumb.png"), Path.Combine(app.GatewayData, "files/thumb2.png"));
 			File.WriteAllText(json, data.ToString());
 			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			app.Web("uniwebview://open?xname=p2");
+			Assert.True(app.RunUntilLogged("dex:2 hash:h2"));
 			app.Web("uniwebview://open?xname=p1");
 			Assert.True(app.RunUntilLogged("dex:1 hash:h1"));
 
-			// The gateway's p1 gets a new bundle version and loses its movie.
+			// The gateway's p1 gets a new bundle version, loses its movie and takes p2's thumbnail.
 			content["bundle"][0]["version"] = 2;
 			content.Remove("movie");
 			content.Remove("movieinit");
+			content["thumbnail"] = "{base}/files/thumb2.png";
 			File.WriteAllText(json, data.ToString());
 			app.ClearLog();
 			app.Web("uniwebview://open?xname=p1");
@@ -126,6 +131,8 @@ public class ContentTests
 			Assert.True(app.Logged("type : Load dex : 11 url : " + app.Base + "/files/box.unity3d"));
 			Assert.Equal(1, Refs(app, "bundle/box/box.unity3d"));
 			Assert.Equal(0, Refs(app, "movie/film.7z"));
+			Assert.Equal(0, Refs(app, "thumbnails/thumb.png"));
+			Assert.Equal(2, Refs(app, "thumbnails/thumb2.png"));
 			Assert.False(Directory.Exists(Cache(app, "movie/film")) || File.Exists(Cache(app, "movie/film.7z")));
 			app.Web("uniwebview://open?xname=nothing");
 			Assert.True(app.RunUntil(() => Shown("NoInternetAsset")));
@@ -137,6 +144,29 @@ public class ContentTests
 			Assert.NotNull(mStaticVar.Now3dActionObj);
 			app.Web("uniwebview://open?xname=nothing");
 			Assert.True(app.RunUntil(() => Shown("NoofflineAsset")));
+		}
+	}
+
+	[Fact]
+	public void InstantiateCallsAnswerTheirOwnCallOnce()
+	{
+		using (var app = new App())
+		{
+			Assert.True(app.RunUntilLogged("DeviceInfoInit("));
+			var am = AssetManager.I;
+			var calls = new System.Collections.Generic.List<string>();
+			app.Web("uniwebview://open?xname=p2");
+			Assert.True(app.RunUntilLogged("dex:2 hash:h2"));
+			am.InstantiateWeb(am.currentPackage.webs[0], a => calls.Add("web"));
+			am.InstantiateWebByIndex(0, a => calls.Add("webByIndex"));
+			app.Web("uniwebview://open?xname=p1");
+			Assert.True(app.RunUntilLogged("dex:1 hash:h1"));
+			am.InstantiateMovie(am.currentPackage.movies[0], a => calls.Add("movie"));
+			am.InstantiateMovieByIndex(0, a => calls.Add("movieByIndex"));
+			am.InstantiateWebUI(a => calls.Add("webui"));
+			am.InstantiateUI(a => calls.Add("ui"));
+			Assert.True(app.RunUntil(() => calls.Contains("ui"), 5));
+			Assert.Equal(new[] { "web", "webByIndex", "movie", "movieByIndex", "webui", "ui" }, calls);
 		}
 	}
 

@@ -24,6 +24,14 @@ public class EngineJobTests
 			peer.Send(Encoding.UTF8.GetBytes("hello"), 5, to);
 			Assert.True(app.RunUntil(() => got == "hello", 5));
 			Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
+			// Two datagrams that arrive between frames both reach the listeners, in order.
+			var all = new List<string>();
+			UDPClientControl.SocketRecieveStr += s => all.Add(s);
+			peer.Send(Encoding.UTF8.GetBytes("one"), 3, to);
+			peer.Send(Encoding.UTF8.GetBytes("two"), 3, to);
+			Thread.Sleep(300);
+			Host.RunFrames(1);
+			Assert.Equal(new[] { "one", "two" }, all);
 
 			// With its socket gone the send fails, reloads and the retry gets through; a bad address
 			// fails twice and is dropped, and the next peer still gets the message.
@@ -71,7 +79,7 @@ public class EngineJobTests
 			Assert.Equal(new[] { L, R, P, L }, seen.ToArray());
 			Assert.Equal(L, Screen.orientation);
 			// The page hears of each turn between portrait and landscape once.
-			Assert.Equal(new[] { "False", "True", "False" }, app.Log.Where(l => l.StartsWith("JS: IsPortrait(")).Select(l => l.Substring(15, l.Length - 16)));
+			Assert.Equal(new[] { "false", "true", "false" }, app.Log.Where(l => l.StartsWith("JS: IsPortrait(")).Select(l => l.Substring(15, l.Length - 16)));
 		}
 	}
 
@@ -113,6 +121,9 @@ public class EngineJobTests
 			Assert.Equal(V(.25f, .25f), m.GetTextureScale("_MainTex"));
 			sheet.pingpong = true;
 			Assert.Equal(new[] { V(0, .75f), V(.25f, .75f), V(.5f, .75f), V(.25f, .75f), V(0, .75f) }, Play(m, sheet.OnFinished, () => sheet.playClip(0)));
+			// A start frame past the clip starts at its last frame.
+			sheet.pingpong = false; sheet.startframe = 9;
+			Assert.Equal(new[] { V(.5f, .5f) }, Play(m, sheet.OnFinished, () => sheet.playClip(1)));
 
 			// The scene's 2x2 atlas of 32 px frames; clip 1..3 forward once, then clip 0..3 back.
 			var atlasObj = new GameObject("atlas");
@@ -129,6 +140,13 @@ public class EngineJobTests
 			Assert.Same(atlas.jsontexture, am.mainTexture);
 			Assert.Equal(V(.5f, .5f), am.GetTextureScale("_MainTex"));
 			Assert.Equal(new[] { V(.5f, 0), V(0, 0), V(.5f, .5f), V(0, .5f) }, Play(am, atlas.mOnStartEvent, () => atlas.PlayBackward(1)));
+			// A replay runs the clip from its first frame forward, after that backward play.
+			Assert.Equal(new[] { V(0, .5f), V(.5f, .5f), V(0, 0), V(.5f, 0) }, Play(am, atlas.mOnFinishedEvent, atlas.RePlay));
+			// A start frame past the clip starts at its last frame; a looping backward play wraps
+			// from the first frame to the last (frame 3's backward event stops it there).
+			Assert.Equal(new[] { V(.5f, 0) }, Play(am, atlas.mOnFinishedEvent, () => atlas.AnvancePlayAnimation(true, 9, 1, false, 10, false, false, false, false)));
+			atlas.meOnBackwardFrame(atlas.stopAnimation, 3);
+			Assert.Equal(new[] { V(0, 0), V(.5f, .5f), V(0, .5f), V(.5f, 0) }, Play(am, atlas.mOnBackwardFrameEvent, () => atlas.AnvancePlayAnimation(false, 2, 1, false, 10, false, true, false, false)));
 
 			// Flow map: phase 1 runs at speed, phase 2 half a phase ahead, z the blend weight.
 			var flowObj = new GameObject("flow");

@@ -112,11 +112,13 @@ public class ModeTests
 			Assert.True(v.CameraOn && !v.TrackerOn && !Active("back_bt"));
 			AppModControl.I.ChangeAppModTo(M.FullWeb);
 			Assert.True(v.CameraOn && !v.VideoBackgroundOn);
-			AppModControl.I.ChangeAppModTo(M.MainMenu);
+			AppModControl.I.ChangeAppModTo(M.Scan); // the menu starts to fade out...
+			AppModControl.I.ChangeAppModTo(M.MainMenu); // ...and comes back at once
 			Assert.False(v.CameraOn);
 			Assert.True(Active("main"));
 			Assert.False(GameObject.Find("AugmentationObject") != null);
 			app.RunUntil(() => false, 25);
+			Assert.True(Active("main"));
 			Assert.Equal(new[] { "Ainfo", "Pinfo", "PPinfo", "PPinfo", "PPinfo", "PPinfo" }, shown.Select(Key).Where(k => k.EndsWith("info")));
 			proxy.P = new PcameraConfig { RootPos = new Vector3(0, 2, 0) };
 			proxy.ChangeToP();
@@ -178,10 +180,16 @@ public class ModeTests
 			string data = System.IO.Path.Combine(app.GatewayData, "gateway.json");
 			System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(data).Replace("\"movieinit\": [21],", ""));
 			AppModControl.I.ChangeAppModTo(M.TT);
+			Send("AppMan", "ToPicOnly"); // a code read while only images are wanted is passed over
 			App.ShowCode("xname=p1");
 			app.RunUntil(() => false, 3);
 			Assert.False(app.Logged("ScannedQRCode"));
 			Program.Run("track FrameMarker found");
+			app.RunUntil(() => false, 1);
+			System.Threading.Thread.Sleep(300); // the read has ended and is handed back
+			Host.RunFrames(2);
+			Assert.False(app.Logged("ScannedQRCode"));
+			Send("AppMan", "ToScanAll"); // ...and scanning goes on
 			Assert.True(Active("AugmentationObject"));
 			Assert.True(app.RunUntilLogged("dex:1 hash:h1"));
 			Assert.True(app.Logged("ScannedQRCode: xname=p1"));

@@ -39,6 +39,18 @@ public class PhotoTests
 
 			photo.SendMessage("SharePhoto");
 			Assert.True(app.RunUntil(() => Directory.GetFiles(folder).Length == 2, 2));
+
+			// With no photo plug-in to name a folder (as on iOS), photos go to the app's data folder.
+			AndroidJavaClass.Register("com.syderel.cloudcard.UnityPlugin", null);
+			try
+			{
+				var bare = new GameObject("BarePhoto").AddComponent<PhotoActionControl>();
+				Host.RunFrames(1);
+				bare.TakePhoto();
+				bare.SavePhoto();
+				Assert.True(app.RunUntil(() => Directory.GetFiles(app.DataDir, "ARphoto*.jpg").Length == 1, 2));
+			}
+			finally { UnityPlugin.Register(); }
 		}
 	}
 }

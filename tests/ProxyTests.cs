@@ -135,6 +135,14 @@ public class ProxyTests
 			Assert.Same(paint.tex, mesh.material.mainTexture);
 			Assert.Equal(red, image.color);
 			Assert.Same(paint.tex, image.texture);
+			// A raw image without a material of its own leaves the shared UI material alone.
+			var plain = new GameObject("plain").AddComponent<RawImage>();
+			paint.trs = new[] { plain.transform };
+			paint.ChangeCol();
+			paint.ChangeTex();
+			Assert.Equal(red, plain.color);
+			Assert.NotEqual(red, plain.material.color);
+			Assert.Null(plain.material.mainTexture);
 
 			// A bundle's AudioControl gets its AudioSource and plays its clips.
 			var sound = new GameObject("sound").AddComponent<AudioControl>();

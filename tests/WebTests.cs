@@ -24,6 +24,8 @@ public class WebTests
 			Assert.Equal(LocationServiceStatus.Stopped, Input.location.status);
 			app.Web("uniwebview://open?xdoaction=AppMan,StartGPS");
 			Assert.Equal(LocationServiceStatus.Running, Input.location.status);
+			app.Web("uniwebview://open?xdoaction=AppMan,QuictAPP"); // not in the scene's allowed list
+			Assert.False(Host.QuitRequested);
 			app.Web("uniwebview://open?xadd=0&xhash=h2");
 			Assert.False(AppMan.I.addObj);
 			Assert.True(app.RunUntilLogged("name:p2 bundle:0 web:1 notice:0 movie:0 enterMode:4"));
@@ -86,6 +88,8 @@ public class WebTests
 
 			UniWebControl.I.EvalJSFunction("F", 1, null, "x");
 			Assert.True(app.Logged("JS: F(1,null,x)"));
+			UniWebViewEdgeInsets none = null;
+			Assert.True(none == null && !(none != null) && none != new UniWebViewEdgeInsets(0, 0, 0, 0));
 
 			File.Delete(Path.Combine(app.DataDir, "cache/UI/web/index.html"));
 			app.Web("uniwebview://open?xrefesh=1");

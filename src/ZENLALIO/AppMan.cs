@@ -454,7 +454,7 @@ namespace ZENLALIO
 			postData.Add ("nowcontentdex",assetManager.currentPackage==null?0:assetManager.currentPackage.dex);   
             
             URLRequest.Request (DB.appConfig.assetGateWay, postData,(json, error,islink)=>{
-                NoticeAsset noticeAsset = new NoticeAsset(json);
+                NoticeAsset noticeAsset = error == null && json != null ? new NoticeAsset(json) : null;
                 if(noticeAsset!=null)
                 {
                     assetManager.InstanteNotice(noticeAsset);

@@ -66,7 +66,11 @@ namespace UnityEngine.UI
 	public class Graphic : Behaviour
 	{
 		public Color color = Color.white;
-		public Material material;
+		static readonly Material uiDefault = new Material();
+		Material own;
+		/// <summary>Like Unity, a graphic with no material of its own gives the default UI material, which all such graphics share.</summary>
+		public Material material { get => own ?? defaultMaterial; set => own = value; }
+		public Material defaultMaterial => uiDefault;
 	}
 
 	public class Text : Graphic

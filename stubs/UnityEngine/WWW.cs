@@ -80,6 +80,8 @@ namespace UnityEngine
 		public AssetBundle assetBundle => done && err == null ? bundle ?? (bundle = new AssetBundle(FileName)) : null;
 		public AudioClip audioClip => done && err == null ? new AudioClip { name = FileName } : null;
 		public static string UnEscapeURL(string s) => s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
+		/// <summary>Lets go of the downloaded data.</summary>
+		public void Dispose() { data = null; bundle = null; }
 	}
 
 	public class WWWForm

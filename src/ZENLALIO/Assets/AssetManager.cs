@@ -300,25 +300,29 @@ namespace ZENLALIO.Assets
 
 			wa = currentPackage.webs[webDex];
 
-			// This handler is added to the shared instantiateOp and never removed, so earlier
-			// callbacks also run on every later completion.
-			instantiateOp.Completed += (IAssetOperate iop)=>{
+			// The handler is on the shared instantiateOp only while this Do runs, so it answers
+			// this call alone.
+			OperateCompletedHandler done = (IAssetOperate iop)=>{
 				if(completedCallback != null){
 					completedCallback(wa);
 				}
 			};
+			instantiateOp.Completed += done;
 			instantiateOp.Do(wa);
+			instantiateOp.Completed -= done;
 		}
 
 		public void InstantiateWeb(WebAsset wa, CompletedCallback completedCallback = null, 
 		                           LoadProgressCallback progressCallback = null, FailedCallback failedCallback = null)
 		{
-			instantiateOp.Completed += (IAssetOperate iop)=>{
+			OperateCompletedHandler done = (IAssetOperate iop)=>{
 				if(completedCallback != null){
 					completedCallback(wa);
 				}
 			};
+			instantiateOp.Completed += done;
 			instantiateOp.Do(wa);
+			instantiateOp.Completed -= done;
 		}
 
 
@@ -335,23 +339,27 @@ namespace ZENLALIO.Assets
 
 			ma = currentPackage.movies[movieDex];
 
-			instantiateOp.Completed += (IAssetOperate iop)=>{
+			OperateCompletedHandler done = (IAssetOperate iop)=>{
 				if(completedCallback != null){
 					completedCallback(ma);
 				}
 			};
+			instantiateOp.Completed += done;
 			instantiateOp.Do(ma);
+			instantiateOp.Completed -= done;
 		}
 
 		public void InstantiateMovie(MovieAsset ma, CompletedCallback completedCallback = null, 
 		                             			LoadProgressCallback progressCallback = null, FailedCallback failedCallback = null)
 		{
-			instantiateOp.Completed += (IAssetOperate iop)=>{
+			OperateCompletedHandler done = (IAssetOperate iop)=>{
 				if(completedCallback != null){
 					completedCallback(ma);
 				}
 			};
+			instantiateOp.Completed += done;
 			instantiateOp.Do(ma);
+			instantiateOp.Completed -= done;
 		}
 
 
@@ -385,10 +393,9 @@ namespace ZENLALIO.Assets
 					aoq.Add(LoadOp.Create(AssetType.UI, ua.dex, ua.url, ua.version, ua.path));
 				}
 
-				// The caller's completedCallback is not passed on; the UI bundle is instantiated
-				// only through the queue's pending-bundle step.
-				aoq.Execute(ua, (asset)=>{
-				}, progressCallback, failedCallback);
+				// The UI bundle is instantiated through the queue's pending-bundle step, then the
+				// caller hears of it.
+				aoq.Execute(ua, completedCallback, progressCallback, failedCallback);
 			}else{
 				if(failedCallback != null){
 					failedCallback("本地没有UI资源包，请连接网络后重试!");
@@ -410,21 +417,24 @@ namespace ZENLALIO.Assets
 				}
 
 				aoq.Execute(wua, (asset)=>{
-					// These handlers pile up on the shared op for each call and are never
-					// unsubscribed.
-					instantiateOp.Completed += (a)=>{
+					// These handlers are on the shared op only while this Do runs.
+					OperateCompletedHandler done = (a)=>{
 						if(completedCallback != null){
 							completedCallback(a);
 						}
 					};
 
-					instantiateOp.Failed += (op,err)=>{
+					OperateFailedHandler fail = (op,err)=>{
 						if(failedCallback != null){
 							failedCallback(err);
 						}
 					};
 					
+					instantiateOp.Completed += done;
+					instantiateOp.Failed += fail;
 					instantiateOp.Do(asset as ITypedAsset);
+					instantiateOp.Completed -= done;
+					instantiateOp.Failed -= fail;
 				}, progressCallback, failedCallback);
 			}else{
 				if(failedCallback != null){

@@ -347,22 +347,24 @@ namespace ZENLALIO.VO
             // thumbnail
             string tbPath = FileSystemHelper.CachePath + "/thumbnails/" + p.thumbnail;
 
-            // The thumbnail reference counts change only when the new file needs an update and has
-            // a different name. A same-named thumbnail is reloaded but keeps its count.
-            if (FileSystemHelper.IsNeedUpdate(tbPath, p.thumbnailVersion))
+            // The new thumbnail is loaded when it needs an update. The reference counts move from
+            // the old file to the new one whenever the name differs, even when the new file is
+            // already cached; a same-named thumbnail keeps its count.
+            // A package without a thumbnail key has no file to load or count.
+            if (p.thumbnail != null && FileSystemHelper.IsNeedUpdate(tbPath, p.thumbnailVersion))
             {
                 aopQueue.Add(LoadOp.Create(AssetType.Image, -1, p.thumbnailUrl, p.thumbnailVersion, tbPath));
+            }
 
-                if (thumbnail != p.thumbnail)
-                {
-                    // thumbnail
-                    aopQueue.Add(new ReferenceOp(tbPath, 1));
+            if (thumbnail != p.thumbnail)
+            {
+                // thumbnail
+                if (p.thumbnail != null) aopQueue.Add(new ReferenceOp(tbPath, 1));
 
-                    tbPath = FileSystemHelper.CachePath + "/thumbnails/" + thumbnail;
+                tbPath = FileSystemHelper.CachePath + "/thumbnails/" + thumbnail;
 
-                    // thumbnail
-                    aopQueue.Add(new ReferenceOp(tbPath, -1));
-                }
+                // thumbnail
+                if (thumbnail != null) aopQueue.Add(new ReferenceOp(tbPath, -1));
             }
         }
 
@@ -392,15 +394,17 @@ namespace ZENLALIO.VO
                 iw.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
             }
 
-            // thumbnail
+            // thumbnail; a package without a thumbnail key has no file to load or count.
+            if (thumbnail == null)
+            {
+                return;
+            }
             string tbPath = FileSystemHelper.CachePath + "/thumbnails/" + thumbnail;
             if (!subtract)
             {
                 if (addLoadOp && FileSystemHelper.IsNeedUpdate(tbPath, thumbnailVersion))
                 { aopQueue.Add(LoadOp.Create(AssetType.Image, -1, thumbnailUrl, thumbnailVersion, tbPath)); }
             }
-            // The thumbnail count changes even when no thumbnail key was parsed, in which case the
-            // path ends in the thumbnails folder.
             aopQueue.Add(new ReferenceOp(tbPath, subtract ? -1 : 1));
         }
     }

@@ -87,7 +87,7 @@ namespace ZENLALIO.VO
         /// </summary>
         public override void GenerateReferenceOperate(bool subtract, AssetOperateQueue aopQueue, bool addLoadOp = true)
         {
-            base.GenerateReferenceOperate(subtract, aopQueue,true);
+            base.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
             if (attributes != null && attributes.scriptName != null && attributes.scriptName != string.Empty)
             {
                 string temppath = path.Replace(name, attributes.scriptName);

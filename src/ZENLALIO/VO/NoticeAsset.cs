@@ -126,11 +126,11 @@ namespace ZENLALIO.VO
         {
             if (package != null)
             {
-                package.GenerateReferenceOperate(subtract, aopQueue,true);
+                package.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
             }
             if (web != null)
             {
-                web.GenerateReferenceOperate(subtract,aopQueue,true);
+                web.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
             }
 
         }

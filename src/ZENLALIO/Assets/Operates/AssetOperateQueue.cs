@@ -24,8 +24,7 @@ namespace ZENLALIO.Assets.Operates
 		public InstantiateOp instaniateOp;
 
 		/// <summary>
-		/// Every queue registers itself here and is removed on completion or cancel; a queue whose
-		/// completed callback is null stays listed.
+		/// Every queue registers itself here and is removed on completion or cancel.
 		/// </summary>
 		static List<AssetOperateQueue> queues = new List<AssetOperateQueue>();
 
@@ -143,8 +142,8 @@ namespace ZENLALIO.Assets.Operates
 				if(beInstCount == 0){
 					if(completed != null){
 						completed(asset);
-						queues.Remove(this);
 					}
+					queues.Remove(this);
 				}else{
 					// Completion waits until every loaded bundle marked for instantiation has been
 					// instantiated; each instantiate completion counts down by one.
@@ -156,8 +155,8 @@ namespace ZENLALIO.Assets.Operates
 							
 							if(completed != null){
 								completed(asset);
-								queues.Remove(this);
 							}
+							queues.Remove(this);
 						}
 					};
 

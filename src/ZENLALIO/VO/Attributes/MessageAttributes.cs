@@ -98,7 +98,7 @@ namespace ZENLALIO.VO.Attributes
             message = str;
             lasttime = t;
             link = lk;
-            bgcolor = new Color(1,1,1,0.7f);
+            bgcolor = new Color(0,0,0,0.7f);
             color = new Color(1,1,1,0.7f);
         }
     }
