@@ -66,6 +66,8 @@ public class ContentTests
 			app.Web("uniwebview://open?close=4");
 			App.ShowCode("xdex=1");
 			Host.RunSeconds(3);
+			Thread.Sleep(100); // the read on its worker thread has ended and is handed back
+			Host.RunFrames(2);
 			Assert.True(app.Logged("ScannedQRCode: xdex=1"));
 			Assert.False(app.Logged("GateWay:"));
 			Scan("xdex=1");
