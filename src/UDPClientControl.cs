@@ -82,14 +82,14 @@ public class UDPClientControl : MonoBehaviour
 
     void Update()
     {
-        string[] recived;
-        lock (recivestrings)
+        while (true)
         {
-            recived = recivestrings.ToArray();
-            recivestrings.Clear();
-        }
-        foreach (string recivestring in recived)
-        {
+            string recivestring;
+            lock (recivestrings)
+            {
+                if (recivestrings.Count == 0) break;
+                recivestring = recivestrings.Dequeue();
+            }
             if (SocketRecieveStr!=null) SocketRecieveStr(recivestring);
         }
     }
