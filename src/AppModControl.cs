@@ -80,8 +80,7 @@ public class AppModControl : MonoBehaviour
 		}
 		
 		
-		// Mode value 0 uses the "A" counter.
-		if((int)appmod == 0 && PlayerPrefs.GetInt("A"+AppMan.I.ThisVersion) < 4)
+		if(appmod == mStaticVar.AppMod.A && PlayerPrefs.GetInt("A"+AppMan.I.ThisVersion) < 4)
 		{
 			PlayerPrefs.SetInt("A"+AppMan.I.ThisVersion,PlayerPrefs.GetInt("A"+AppMan.I.ThisVersion)+1);
 			MessagePostControl.I.PostSystemMessage("Ainfo");
@@ -108,9 +107,9 @@ public class AppModControl : MonoBehaviour
 			VolActionControl.I.SoundVolTo(0f,1.6f);
 		}
 		
-		// While a target is tracked, a request for mode 0 leaves NowAppMod unchanged and sets
+		// While a target is tracked, a request for A leaves NowAppMod unchanged and sets
 		// ActionMod to TT.
-		if(mStaticVar.IsTracking && (int)appmod == 0)
+		if(mStaticVar.IsTracking && appmod == mStaticVar.AppMod.A)
 		{
 			dontChange = true;
 			mStaticVar.ActionMod = mStaticVar.AppMod.TT;
@@ -132,7 +131,7 @@ public class AppModControl : MonoBehaviour
 		{
 			CameraModControl.I.ToPCamra();
 		}
-		else if((int)appmod == 0)
+		else if(appmod == mStaticVar.AppMod.A)
 		{
 		}
 		else if(appmod == mStaticVar.AppMod.PP)
@@ -166,12 +165,12 @@ public class AppModControl : MonoBehaviour
 					euUIControl.I.HideBack();
 			}
 			
-			else if((int)appmod == 0 && mStaticVar.IsTracking)
+			else if(appmod == mStaticVar.AppMod.A && mStaticVar.IsTracking)
 			{
 				if(euUIControl.I != null)
 					euUIControl.I.HideBack();
 			}
-			else if((int)appmod == 0 && !mStaticVar.IsTracking)
+			else if(appmod == mStaticVar.AppMod.A && !mStaticVar.IsTracking)
 			{
 				if(euUIControl.I != null)
 					euUIControl.I.ShowBack();
@@ -191,7 +190,7 @@ public class AppModControl : MonoBehaviour
 				euUIControl.I.ShowToLcam();
 			MessageInfo(appmod);			
 		}		
-		else if(mStaticVar.NowAppMod == 0 && mStaticVar.NowARObjKind == mStaticVar.ARObjectKind.bundle3D)
+		else if(mStaticVar.NowAppMod == mStaticVar.AppMod.A && mStaticVar.NowARObjKind == mStaticVar.ARObjectKind.bundle3D)
 		{
 			if(euUIControl.I != null)
 				euUIControl.I.ShowToFullView();

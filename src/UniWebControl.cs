@@ -297,8 +297,6 @@ public class UniWebControl : MonoBehaviour
         Debug.Log("Received a message from native");
         Debug.Log(message.rawMessage);
 
-        int gpsset = 4;
-
         bool mod = false;
         mStaticVar.AppMod m = mStaticVar.AppMod.nullM;
         if (message.args.ContainsKey("xmod"))                       //xmod 打开包 指定相机和蓝牙模式
@@ -355,15 +353,15 @@ public class UniWebControl : MonoBehaviour
         //加载XAR内容
         if (message.args.ContainsKey("xhash"))                  //xhash
         {
-            AppMan.I.LoadAsset("hash", message.args["xhash"], gpsset);
+            AppMan.I.LoadAsset("hash", message.args["xhash"], (int)TargetEntry.Enter_Web);
         }
         else if (message.args.ContainsKey("xdex"))                   //xdex
         {
-            AppMan.I.LoadAsset("dex", message.args["xdex"], gpsset);
+            AppMan.I.LoadAsset("dex", message.args["xdex"], (int)TargetEntry.Enter_Web);
         }
         else if (message.args.ContainsKey("xname"))                   //xname
         {
-            AppMan.I.LoadAsset("name", message.args["xname"], gpsset);
+            AppMan.I.LoadAsset("name", message.args["xname"], (int)TargetEntry.Enter_Web);
         }
         else
         {

@@ -509,8 +509,8 @@ namespace ZENLALIO
                 mStaticVar.Now3DActionObjsList.Clear();
             }
 
-			// Entry mode 1 keeps the current content. Every other mode clears it first.
-			if (enter != 1) {				
+			// An added entry keeps the current content. Every other entry clears it first.
+			if (enter != (int)TargetEntry.Enter_Add) {				
 				ClearAssetAndReset ();	
 			}
 			
@@ -524,8 +524,8 @@ namespace ZENLALIO
 				addObj = false;
 			}
 
-			// Only mode 4 keeps the web back flag.
-			if (enter != 4) {
+			// Only a web entry keeps the web back flag.
+			if (enter != (int)TargetEntry.Enter_Web) {
 				mStaticVar.IsWebBack = false;
 			}
 
