@@ -366,7 +366,7 @@ namespace ZENLALIO
                         StartCoroutine (IEwaitNotice (ac.notice));
                 }
 
-                if (ac.notice != null && ac.notice.package != null && ac.notice.package.instnstantiateBundles.Count != 0) {
+                if (ac.notice != null && ac.notice.package != null && ac.notice.package.instantiateBundles.Count != 0) {
                         Logger.w ("init notice bundle");
                         if (enterMode == 0) {
                                 ContentManager.I.ShowObject(true);

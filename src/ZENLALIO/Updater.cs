@@ -41,7 +41,7 @@ namespace ZENLALIO
 				AssetOperateQueue aoq = null;
 				if (checkUI) {
 					aoq = new AssetOperateQueue();
-					aoq.instaniateOp = instantiateOp;
+					aoq.instantiateOp = instantiateOp;
 				}
 
 				if (error != null || json == null) {
@@ -86,7 +86,7 @@ namespace ZENLALIO
 
 				if (checkUI) {
 					if (ac.notice != null && ac.notice.package != null) {
-						ac.notice.package.InsertInstnstantiateBundles(aoq);
+						ac.notice.package.InsertInstantiateBundles(aoq);
 					}
 					aoq.Execute(ac, onComplete, onProgress, onFailed);
 				}

@@ -55,7 +55,7 @@ namespace ZENLALIO.Assets
 			URLRequest.Request(DB.appConfig.assetGateWay, postData, (json,error,islink)=>{
 				AssetPackage package = null;
 				AssetOperateQueue aoq = new AssetOperateQueue();
-				aoq.instaniateOp = instantiateOp;
+				aoq.instantiateOp = instantiateOp;
 
 				if(error != null){
 					Logger.e("请求 : {0} 失败!  error : {1}",DB.appConfig.assetGateWay , error);
@@ -70,16 +70,16 @@ namespace ZENLALIO.Assets
 						package = new AssetPackage(json);
 						package.ParseContent();
 
-						AssetPackage temp;
+						AssetPackage localPackage;
 						var table = new Hashtable{
 							{"dex",package.dex}
 						};
-						if(DB.QueryAssetPackage(out temp, table)){
-							temp.ParseContent();
-							package.hash = package.hash == "0"? temp.hash : package.hash;
+						if(DB.QueryAssetPackage(out localPackage, table)){
+							localPackage.ParseContent();
+							package.hash = package.hash == "0"? localPackage.hash : package.hash;
 							// When a cached copy exists, only the differences between it and the
 							// server package become queue operations.
-							temp.ContrastTo(package,aoq);
+							localPackage.ContrastTo(package,aoq);
 						}else{
 							package.GenerateReferenceOperate(false, aoq, true);
 						}
@@ -101,7 +101,7 @@ namespace ZENLALIO.Assets
 					if(package != null){
 						currentPackage = package;
 
-						package.InsertInstnstantiateBundles(aoq);
+						package.InsertInstantiateBundles(aoq);
 						
 						// On completion the queue writes the package to the database, so the next
 						// offline start can find it.
@@ -170,9 +170,9 @@ namespace ZENLALIO.Assets
 			
 			currentPackage.ParseContent();
 			AssetOperateQueue aoq = new AssetOperateQueue();
-			aoq.instaniateOp = instantiateOp;
+			aoq.instantiateOp = instantiateOp;
 
-			currentPackage.InsertInstnstantiateBundles(aoq);
+			currentPackage.InsertInstantiateBundles(aoq);
 			aoq.Execute(currentPackage, completedCallback, progressCallback, failedCallback);
 		}
 
@@ -235,7 +235,7 @@ namespace ZENLALIO.Assets
 			}
 			
 			AssetOperateQueue aoq = new AssetOperateQueue();
-			aoq.instaniateOp = instantiateOp;
+			aoq.instantiateOp = instantiateOp;
 			
 			// A bundle already on disk is loaded from its path; otherwise it is fetched from its
 			// URL and saved to path.
@@ -274,7 +274,7 @@ namespace ZENLALIO.Assets
 			ba = currentPackage.bundles[bundleIndex];
 			
 			AssetOperateQueue aoq = new AssetOperateQueue();
-			aoq.instaniateOp = instantiateOp;
+			aoq.instantiateOp = instantiateOp;
 			
 			if(ba.Exists){
 				aoq.Add(LoadOp.Create(AssetType.Bundle, ba.dex, ba.path, ba.version));
@@ -385,7 +385,7 @@ namespace ZENLALIO.Assets
 
 			if(ua != null){
 				AssetOperateQueue aoq = new AssetOperateQueue();
-				aoq.instaniateOp = instantiateOp;
+				aoq.instantiateOp = instantiateOp;
 
 				if(ua.Exists){
 					aoq.Add(LoadOp.Create(AssetType.UI, ua.dex, ua.path, ua.version));
@@ -408,7 +408,7 @@ namespace ZENLALIO.Assets
 			WebUIAsset wua = DB.appConfig.webui;
 			if(wua != null){
 				AssetOperateQueue aoq = new AssetOperateQueue();
-				aoq.instaniateOp = instantiateOp;
+				aoq.instantiateOp = instantiateOp;
 
 				// Only a missing web UI is downloaded; when it already exists the queue is empty
 				// and goes straight to completion.

@@ -65,7 +65,7 @@ namespace ZENLALIO.VO
         public List<BundleAsset> bundles { get; private set; }
 
         [Ignore]
-        public List<BundleAsset> instnstantiateBundles { get; private set; }
+        public List<BundleAsset> instantiateBundles { get; private set; }
 
         [Ignore]
         public List<WebAsset> webs { get; private set; }
@@ -101,7 +101,7 @@ namespace ZENLALIO.VO
         public int thumbnailVersion { get; private set; }
 
         /// <summary>
-        /// Must run before ContrastTo, GenerateReferenceOperate or InsertInstnstantiateBundles,
+        /// Must run before ContrastTo, GenerateReferenceOperate or InsertInstantiateBundles,
         /// because those methods read the lists set up here. Each call rebuilds every list, so
         /// calling it again does not duplicate entries.
         /// </summary>
@@ -120,7 +120,7 @@ namespace ZENLALIO.VO
             websinit = new List<int>();
             noticesinit = new List<int>();
 
-            instnstantiateBundles = new List<BundleAsset>();
+            instantiateBundles = new List<BundleAsset>();
 
             JSONObject cache = JSONObject.Parse(content);
 
@@ -162,17 +162,17 @@ namespace ZENLALIO.VO
 
                         // Walks from the end so RemoveAt does not shift unvisited entries; each
                         // match is moved to the tail of bundles and also recorded in
-                        // instnstantiateBundles. Entries already moved to the tail are checked
+                        // instantiateBundles. Entries already moved to the tail are checked
                         // again on later passes, so a dex listed twice in bundleinit is recorded
                         // twice.
                         for (int j = bundles.Count - 1; j >= 0; j--)
                         {
-                            BundleAsset theAseet = bundles[j];
-                            if (theAseet.dex == init)
+                            BundleAsset theAsset = bundles[j];
+                            if (theAsset.dex == init)
                             {
                                 bundles.RemoveAt(j);
-                                instnstantiateBundles.Add(theAseet);
-                                bundles.Add(theAseet);
+                                instantiateBundles.Add(theAsset);
+                                bundles.Add(theAsset);
                             }
                         }
                         icount++;
@@ -262,11 +262,11 @@ namespace ZENLALIO.VO
             }
         }
 
-        public void InsertInstnstantiateBundles(AssetOperateQueue aopQueue)
+        public void InsertInstantiateBundles(AssetOperateQueue aopQueue)
         {
             // Queues a load for each bundle named in bundleinit, in the order they were found.
-            foreach (BundleAsset ass in instnstantiateBundles)
-            { aopQueue.Add(LoadOp.Create(ass.type, ass.dex, ass.path, ass.version, null)); }
+            foreach (BundleAsset bundle in instantiateBundles)
+            { aopQueue.Add(LoadOp.Create(bundle.type, bundle.dex, bundle.path, bundle.version, null)); }
         }
 
         private void getOperate(List<IOperable> one, List<IOperable> two, AssetOperateQueue aopQueue)
@@ -276,22 +276,21 @@ namespace ZENLALIO.VO
             List<IOperable> oneCopy = new List<IOperable>(one.ToArray());
             List<IOperable> twoCopy = new List<IOperable>(two.ToArray());
 
-            foreach (IOperable hole in two)
+            foreach (IOperable item in two)
             {
-                IOperable theHole = hole;
                 // Any is used for its side effect and stops at the first entry with the same dex,
                 // so only one item in one pairs with each item in two.
                 one.Any(x =>
                 {
-                    bool r = x.dex == theHole.dex;
+                    bool r = x.dex == item.dex;
 
                     if (r)
                     {
-                        twoCopy.Remove(theHole);
+                        twoCopy.Remove(item);
                         oneCopy.Remove(x);
                         // A matched pair is compared item by item and is left out of the add and
                         // subtract passes below.
-                        x.ContrastTo(theHole, aopQueue);
+                        x.ContrastTo(item, aopQueue);
                     }
                     return r;
                 });
@@ -299,14 +298,14 @@ namespace ZENLALIO.VO
 
             // Items only in this package lose a reference; items only in the other package gain
             // one and may queue a download.
-            foreach (IOperable ole in oneCopy)
+            foreach (IOperable item in oneCopy)
             {
-                ole.GenerateReferenceOperate(true, aopQueue, true);
+                item.GenerateReferenceOperate(true, aopQueue, true);
             }
 
-            foreach (IOperable ole in twoCopy)
+            foreach (IOperable item in twoCopy)
             {
-                ole.GenerateReferenceOperate(false, aopQueue, true);
+                item.GenerateReferenceOperate(false, aopQueue, true);
             }
         }
 
@@ -321,28 +320,28 @@ namespace ZENLALIO.VO
             AssetPackage p = other as AssetPackage;
 
             // bundle
-            List<IOperable> onebundles = bundles.ConvertAll<IOperable>(x => { return x; });
-            List<IOperable> twobundles = p.bundles.ConvertAll<IOperable>(x => { return x; });
+            List<IOperable> oneItems = bundles.ConvertAll<IOperable>(x => { return x; });
+            List<IOperable> twoItems = p.bundles.ConvertAll<IOperable>(x => { return x; });
 
-            getOperate(onebundles, twobundles, aopQueue);
+            getOperate(oneItems, twoItems, aopQueue);
 
             // web
-            onebundles = webs.ConvertAll<IOperable>(x => { return x; });
-            twobundles = p.webs.ConvertAll<IOperable>(x => { return x; });
+            oneItems = webs.ConvertAll<IOperable>(x => { return x; });
+            twoItems = p.webs.ConvertAll<IOperable>(x => { return x; });
 
-            getOperate(onebundles, twobundles, aopQueue);
+            getOperate(oneItems, twoItems, aopQueue);
 
             // movies
-            onebundles = movies.ConvertAll<IOperable>(x => { return x; });
-            twobundles = p.movies.ConvertAll<IOperable>(x => { return x; });
+            oneItems = movies.ConvertAll<IOperable>(x => { return x; });
+            twoItems = p.movies.ConvertAll<IOperable>(x => { return x; });
 
-            getOperate(onebundles, twobundles, aopQueue);
+            getOperate(oneItems, twoItems, aopQueue);
 
             // notice
-            onebundles = notices.ConvertAll<IOperable>(x => { return x; });
-            twobundles = p.notices.ConvertAll<IOperable>(x => { return x; });
+            oneItems = notices.ConvertAll<IOperable>(x => { return x; });
+            twoItems = p.notices.ConvertAll<IOperable>(x => { return x; });
 
-            getOperate(onebundles, twobundles, aopQueue);
+            getOperate(oneItems, twoItems, aopQueue);
 
             // thumbnail
             string tbPath = FileSystemHelper.CachePath + "/thumbnails/" + p.thumbnail;
@@ -389,9 +388,9 @@ namespace ZENLALIO.VO
                 im.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
             }
 
-            foreach (NoticeAsset iw in notices)
+            foreach (NoticeAsset na in notices)
             {
-                iw.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
+                na.GenerateReferenceOperate(subtract, aopQueue, addLoadOp);
             }
 
             // thumbnail; a package without a thumbnail key has no file to load or count.

@@ -21,7 +21,7 @@ namespace ZENLALIO.Assets.Operates
 		private List<IAssetOperate> queue;
 		private IAssetOperate currentOperate;
 
-		public InstantiateOp instaniateOp;
+		public InstantiateOp instantiateOp;
 
 		/// <summary>
 		/// Every queue registers itself here and is removed on completion or cancel.
@@ -43,8 +43,8 @@ namespace ZENLALIO.Assets.Operates
 
 			CurrentOperateIndex = -1;
 			queue = new List<IAssetOperate>();
-			instnstantiateBundles = new List<BundleAsset>();
-			beIninstnstantiate = new Dictionary<WWW, BundleAsset>();
+			instantiateBundles = new List<BundleAsset>();
+			pendingInstantiate = new Dictionary<WWW, BundleAsset>();
 		}
 
 		public int Count{ get {return queue.Count;} }
@@ -67,7 +67,7 @@ namespace ZENLALIO.Assets.Operates
 			queue.Add(operate);
 		}
 
-		private string debug_opearteToString(IAssetOperate op)
+		private string debug_operateToString(IAssetOperate op)
 		{
 			string log = string.Empty;
 			switch(op.Type){
@@ -127,7 +127,7 @@ namespace ZENLALIO.Assets.Operates
 				currentOperate.Progress += operate_Progress;
 				currentOperate.Failed += operate_Failed;
 				
-				Logger.i("执行资源操作  {0}",debug_opearteToString(currentOperate));
+				Logger.i("执行资源操作  {0}",debug_operateToString(currentOperate));
 				currentOperate.Do();
 			}else{
 				currentOperate = null;
@@ -138,8 +138,8 @@ namespace ZENLALIO.Assets.Operates
 					DB.InsertOrUpdate(asset);
 				}
 				
-				int beInstCount = beIninstnstantiate.Count;
-				if(beInstCount == 0){
+				int pendingCount = pendingInstantiate.Count;
+				if(pendingCount == 0){
 					if(completed != null){
 						completed(asset);
 					}
@@ -147,11 +147,11 @@ namespace ZENLALIO.Assets.Operates
 				}else{
 					// Completion waits until every loaded bundle marked for instantiation has been
 					// instantiated; each instantiate completion counts down by one.
-					instaniateOp.Completed += (op)=>{
-						beInstCount --;
-						if(beInstCount == 0){
-							beIninstnstantiate.Clear();
-							instnstantiateBundles.Clear();
+					instantiateOp.Completed += (op)=>{
+						pendingCount --;
+						if(pendingCount == 0){
+							pendingInstantiate.Clear();
+							instantiateBundles.Clear();
 							
 							if(completed != null){
 								completed(asset);
@@ -160,9 +160,8 @@ namespace ZENLALIO.Assets.Operates
 						}
 					};
 
-					var ww = beIninstnstantiate.Keys.ToArray();
-					foreach (WWW www in ww) {
-						instaniateOp.Do(beIninstnstantiate[www],www);
+					foreach (WWW www in pendingInstantiate.Keys.ToArray()) {
+						instantiateOp.Do(pendingInstantiate[www],www);
 					}
 				}
 
@@ -173,13 +172,12 @@ namespace ZENLALIO.Assets.Operates
 		/// <summary>
 		/// 资源包内一般有初始化时需要实例化的bundle，存储在此list中
 		/// </summary>
-		/// <returns>The I ninstnstantiate bundles.</returns>
-		List<BundleAsset> instnstantiateBundles;
+		List<BundleAsset> instantiateBundles;
 		
 		/// <summary>
 		/// 其资源已经加载完成，等待实例化的bundle
 		/// </summary>
-		Dictionary<WWW,BundleAsset> beIninstnstantiate;
+		Dictionary<WWW,BundleAsset> pendingInstantiate;
 
 		CompletedCallback completed;
 		LoadProgressCallback lprogressing;
@@ -195,7 +193,7 @@ namespace ZENLALIO.Assets.Operates
 
 		void operate_Failed (IAssetOperate operate, string error)
 		{
-			Logger.e("资源操作失败  {0}    error : {1}", debug_opearteToString(operate), error);
+			Logger.e("资源操作失败  {0}    error : {1}", debug_operateToString(operate), error);
 
 			if(failed != null){
 				failed("[" + operate + "] " + error);
@@ -213,11 +211,11 @@ namespace ZENLALIO.Assets.Operates
 				LoadOp op = operate as LoadOp;
 
 				if(op.assetType == AssetType.Bundle || op.assetType == AssetType.UI){
-					if(instnstantiateBundles.Any(x => x.dex == op.dex && x.type == op.assetType) ){
+					if(instantiateBundles.Any(x => x.dex == op.dex && x.type == op.assetType) ){
 						// The downloaded WWW is kept as the key until the bundle is instantiated
 						// after the last operation.
-						beIninstnstantiate.Add(op.Resource, instnstantiateBundles.Where(x => x.dex == op.dex && x.type == op.assetType).First());
-						Logger.i("发现需要初始化的bundle {0} {1} ", beIninstnstantiate.Last().Value.name, beIninstnstantiate.Last().Value.type);
+						pendingInstantiate.Add(op.Resource, instantiateBundles.Where(x => x.dex == op.dex && x.type == op.assetType).First());
+						Logger.i("发现需要初始化的bundle {0} {1} ", pendingInstantiate.Last().Value.name, pendingInstantiate.Last().Value.type);
 					}
 				}
 				
@@ -249,21 +247,21 @@ namespace ZENLALIO.Assets.Operates
 			this.asset = asset;
 			this.failed = failed;
 
-			instnstantiateBundles.Clear();
-			beIninstnstantiate.Clear();
+			instantiateBundles.Clear();
+			pendingInstantiate.Clear();
 			
 			if(asset is BundleAsset){
-				instnstantiateBundles.Add(asset as BundleAsset);
+				instantiateBundles.Add(asset as BundleAsset);
 			}
 			if(asset is AssetPackage){
-				instnstantiateBundles.AddRange((asset as AssetPackage).instnstantiateBundles);
+				instantiateBundles.AddRange((asset as AssetPackage).instantiateBundles);
 			}
 			else if(asset is AppConfig){
 				AppConfig ac = asset as AppConfig;
-				instnstantiateBundles.Add(ac.ui);
+				instantiateBundles.Add(ac.ui);
 				
 				if(ac.notice != null && ac.notice.package != null){
-					instnstantiateBundles.AddRange(ac.notice.package.instnstantiateBundles);
+					instantiateBundles.AddRange(ac.notice.package.instantiateBundles);
 				}
 			}
 
