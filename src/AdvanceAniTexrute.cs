@@ -146,7 +146,7 @@ public class AdvanceAniTexrute : MonoBehaviour {
     }
     public void AnvancePlayAnimation(bool _playonce,int _startframe,int _startclip
 		,bool _randomfps,float _fps,bool _pingpong,bool _reverse
-		,bool _randomframe,bool _radomclip)
+		,bool _randomframe,bool _randomclip)
 
     { 
         // Cancels any running repeat so two schedules never stack.
@@ -163,7 +163,7 @@ public class AdvanceAniTexrute : MonoBehaviour {
         pingpong = _pingpong;
         reverse = _reverse;
         randomframe = _randomframe;
-		randomclip=_radomclip;
+		randomclip=_randomclip;
         setrandomFps(_fps);
         setrandomClip();
         setrandomFrame();

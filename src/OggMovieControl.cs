@@ -80,8 +80,8 @@ public class OggMovieControl : MonoBehaviour
 		_stepfinishcallback = onstepfinishcallback;
 		_finishcallback = onfinishcallback;
 
-		string vedioPath = string.Empty;
-		string audiioPath = string.Empty;
+		string videoPath = string.Empty;
+		string audioPath = string.Empty;
 	
 		int loop = ma.attributes.loop;
 		int playMod = ma.attributes.playmod;
@@ -89,7 +89,7 @@ public class OggMovieControl : MonoBehaviour
 
 		// Nothing happens, not even callback storage being used, when the movie files are not
 		// found; callbacks are still replaced.
-		if (FileSystemHelper.GetMovie (ma.path.Replace (".7z", string.Empty), ref vedioPath, ref audiioPath)) {
+		if (FileSystemHelper.GetMovie (ma.path.Replace (".7z", string.Empty), ref videoPath, ref audioPath)) {
 			// playMod indexes MovieMaterial and must be within its range.
 			ScreenAndPlaneMovieControl.I.movieonplanesizecontrol.GetComponent<RawImage> ().material = m_movieTexture.MovieMaterial [playMod];
 			ScreenAndPlaneMovieControl.I.movieonscreensizecontrol.GetComponent<RawImage> ().material = m_movieTexture.MovieMaterial [playMod];
@@ -114,11 +114,11 @@ public class OggMovieControl : MonoBehaviour
 			}
 
 
-			m_movieTexture.Path = vedioPath.Replace("\\","/");
+			m_movieTexture.Path = videoPath.Replace("\\","/");
 			m_movieTexture.LoopCount = loop;
 			// An empty audio path means a silent video, so the clip is cleared before playing.
-			if (audiioPath != string.Empty) {
-				StartCoroutine (IEPlayMovie (audiioPath.Replace ("\\", "/"), playcallback));
+			if (audioPath != string.Empty) {
+				StartCoroutine (IEPlayMovie (audioPath.Replace ("\\", "/"), playcallback));
 			} else {
 				_maudio.clip = null;
 				_PlayMovie (playcallback);

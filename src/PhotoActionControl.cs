@@ -16,8 +16,8 @@ public class PhotoActionControl : MonoBehaviour
     private string photoPath;
     private byte[] photobyte = null;
     private static PhotoActionControl instance = null;
-    private string Photossen;
-    private string Savessen;
+    private string photoSession;
+    private string savedSession;
     private string nowPhotoPath;
 
     private delegate void SaveCallback(byte[] byts, string path);
@@ -52,11 +52,11 @@ public class PhotoActionControl : MonoBehaviour
         instance = this;
     }
 
-    public void ShowUI(bool hid)
+    public void ShowUI(bool show)
     {
         if (euUIControl.I != null)
         {
-            euUIControl.I.GetComponent<Canvas>().enabled = hid;
+            euUIControl.I.GetComponent<Canvas>().enabled = show;
         }
       
         Canvas[] cvs = ContentManager.I.AugmentationObject.GetComponentsInChildren<Canvas>();
@@ -66,7 +66,7 @@ public class PhotoActionControl : MonoBehaviour
             // layer-8 canvases are always toggled.
             if (cv.transform.tag != "PhotoIgnore" || cv.gameObject.layer == 8) 
             {
-                cv.enabled = hid;
+                cv.enabled = show;
             }
         }
     }
@@ -89,7 +89,7 @@ public class PhotoActionControl : MonoBehaviour
         // photo.
         photobyte = null;
 
-        Photossen = StringHelper.GetRandomString(6);
+        photoSession = StringHelper.GetRandomString(6);
         ShowUI(false);
         // ReadPixels is only valid after rendering completes; reading earlier would grab a partial
         // or stale frame.
@@ -110,9 +110,9 @@ public class PhotoActionControl : MonoBehaviour
         ShowUI(true);
         photobyte = photoTex.EncodeToJPG(90);
         mStaticVar.NowPhotobyte = photobyte;
-        // Savessen marks which capture the bytes belong to; a save started for an older capture is
+        // savedSession marks which capture the bytes belong to; a save started for an older capture is
         // dropped when this differs.
-        Savessen = Photossen;
+        savedSession = photoSession;
         EUACTIONControl.I.DoAction(mStaticVar.EUACTION.TakePhotoDone);
     }
 
@@ -127,13 +127,13 @@ public class PhotoActionControl : MonoBehaviour
 
     public void SavePhoto()
     {
-        StartCoroutine(IESavePhoto(Photossen));
+        StartCoroutine(IESavePhoto(photoSession));
         ScreenOrientControl.I.UnlockOrient();
     }
 
     public void SharePhoto()
     {
-        StartCoroutine(IESavePhoto(Photossen, SaveDone, true));
+        StartCoroutine(IESavePhoto(photoSession, SaveDone, true));
     }
 
     private void SaveDone(byte[] byts, string path)
@@ -154,15 +154,15 @@ public class PhotoActionControl : MonoBehaviour
     /// Waits until a capture has produced bytes, then writes them under a name built from
     /// GetLongPhotoNum; only the callback path also shares.
     /// </summary>
-    private IEnumerator IESavePhoto(string phoseen, SaveCallback savecb = null, bool isshare = false)
+    private IEnumerator IESavePhoto(string session, SaveCallback savecb = null, bool isshare = false)
     {
         while (photobyte == null)
         {
             yield return null;
         }
 
-        // A newer TakePhoto replaced Photossen, so this save belongs to a superseded capture.
-        if (Savessen != phoseen)
+        // A newer TakePhoto replaced photoSession, so this save belongs to a superseded capture.
+        if (savedSession != session)
         {
             Debug.LogError("Cancel This");
             yield break;

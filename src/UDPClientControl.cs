@@ -17,7 +17,7 @@ public class UDPClientControl : MonoBehaviour
     //接收数据的线程
     Thread rcv;
     //接收线程收到、主线程尚未分发的消息
-    private readonly System.Collections.Generic.Queue<string> recivestrings = new System.Collections.Generic.Queue<string>();
+    private readonly System.Collections.Generic.Queue<string> receivedMessages = new System.Collections.Generic.Queue<string>();
 
     // 接受消息委托
     public delegate void recievemessage(string str);
@@ -84,13 +84,13 @@ public class UDPClientControl : MonoBehaviour
     {
         while (true)
         {
-            string recivestring;
-            lock (recivestrings)
+            string receivedMessage;
+            lock (receivedMessages)
             {
-                if (recivestrings.Count == 0) break;
-                recivestring = recivestrings.Dequeue();
+                if (receivedMessages.Count == 0) break;
+                receivedMessage = receivedMessages.Dequeue();
             }
-            if (SocketRecieveStr!=null) SocketRecieveStr(recivestring);
+            if (SocketRecieveStr!=null) SocketRecieveStr(receivedMessage);
         }
     }
 
@@ -133,7 +133,7 @@ public class UDPClientControl : MonoBehaviour
                 {
                     return;
                 }
-                lock (recivestrings) recivestrings.Enqueue(ecd.GetString(data, 0, recv));
+                lock (receivedMessages) receivedMessages.Enqueue(ecd.GetString(data, 0, recv));
                 if (callbackINFO.Length > 0)
                 {
                     byte[] bk = ecd.GetBytes(callbackINFO);

@@ -51,12 +51,12 @@ public class UniWebControl : MonoBehaviour
         if (_webView == null)
         {
             iswebui = true;
-            string pa = ZENLALIO.DataBase.DB.appConfig.webui.path;
-            if (pa.EndsWith(".7z")) { pa = pa.Replace(".7z", string.Empty) + "/index.html"; }
-            if (System.IO.File.Exists(pa))
+            string path = ZENLALIO.DataBase.DB.appConfig.webui.path;
+            if (path.EndsWith(".7z")) { path = path.Replace(".7z", string.Empty) + "/index.html"; }
+            if (System.IO.File.Exists(path))
             {
                 I.iswebui = true;
-                I.OpenWeb(pa);
+                I.OpenWeb(path);
             }
         }
         else { WebShow(); }
@@ -129,14 +129,14 @@ public class UniWebControl : MonoBehaviour
             iswebui = false;
             //在URL后面添加设备信息
             string devicejsoninfo = ZENLALIO.Utils.StringHelper.GetUserIDJsonInfo();  //设备信息并base64编码  给url传设备信息
-            string devicebasec64 = ZENLALIO.Utils.StringHelper.EncodeBase64(devicejsoninfo);
+            string devicebase64 = ZENLALIO.Utils.StringHelper.EncodeBase64(devicejsoninfo);
             if (url.IndexOf("?") > -1)
             {
-                url = url + "&xDeviceInfo=" + devicebasec64;
+                url = url + "&xDeviceInfo=" + devicebase64;
             }
             else
             {
-                url = url + "?xDeviceInfo=" + devicebasec64;
+                url = url + "?xDeviceInfo=" + devicebase64;
             }
         }
         if (!iswebui && !webui)
@@ -285,9 +285,9 @@ public class UniWebControl : MonoBehaviour
                 EvalJSFunction("WebUIInit", evalstr);
             }
 
-            string evalstrdevise = ZENLALIO.Utils.StringHelper.GetDeviceJsonInfo();
-            Debug.LogWarning("DeviceInfoInit(" + evalstrdevise + ")");
-            EvalJSFunction("DeviceInfoInit", evalstrdevise);
+            string evalstrdevice = ZENLALIO.Utils.StringHelper.GetDeviceJsonInfo();
+            Debug.LogWarning("DeviceInfoInit(" + evalstrdevice + ")");
+            EvalJSFunction("DeviceInfoInit", evalstrdevice);
         }
     }
 

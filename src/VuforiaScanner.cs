@@ -79,7 +79,7 @@ using ZENLALIO;
 					if(cameraImage != null)
 					{
 						// Set before the worker starts so later frames skip decoding; every path
-						// below must end in IEwaitdecod to clear it.
+						// below must end in IEwaitdecode to clear it.
 						isDecoding = true;
 						Loom.RunAsync( ()=>{
 							try{
@@ -111,7 +111,7 @@ using ZENLALIO;
 										{
 											// A code read while only images are wanted is passed
 											// over, and scanning resumes after the cooldown.
-											witdecode();
+											waitdecode();
 										}
 									}
 										);
@@ -119,12 +119,12 @@ using ZENLALIO;
 								}
 								else 
 								{
-									Loom.QueueOnMainThread(()=>{witdecode();});
+									Loom.QueueOnMainThread(()=>{waitdecode();});
 								}
 							}catch {
 								// A thrown decode still schedules the delayed release, so scanning
 								// resumes.
-								Loom.QueueOnMainThread(()=>{witdecode();});
+								Loom.QueueOnMainThread(()=>{waitdecode();});
 							}
 						});
 					}
@@ -142,7 +142,7 @@ using ZENLALIO;
 				// Normalized so codes that differ only in Unicode form compare equal against
 				// lastinfo.
 				code= code.Normalize();
-				StartCoroutine(IEwaitdecod());
+				StartCoroutine(IEwaitdecode());
 				hasLoadAsset = false;
 				
 				Debug.LogWarning(code !=lastinfo);
@@ -170,13 +170,13 @@ using ZENLALIO;
 								AudioControl.I.mPlayOneShot(AudioControl.I.ding_BAR);
 								AppMan.I.LoadAsset("barcode" ,code,(int)TargetEntry.Enter_Scan);
 							}else{
-								witdecode();
+								waitdecode();
 							}
 							
 						}
 						else 
 						{
-							bool providAudio = true;
+							bool provideAudio = true;
 							if((mStaticVar.NowScanMod == mStaticVar.ScanMod.All)|| mStaticVar.NowScanMod == mStaticVar.ScanMod.QROnly)
 							{
 								if(code.StartsWith("http"))
@@ -237,7 +237,7 @@ using ZENLALIO;
 									}else if(!force)
 									{
 										Debug.LogError("被忽略的网页二维码");
-										providAudio = false;
+										provideAudio = false;
 									}
 									
 								}else{
@@ -256,30 +256,30 @@ using ZENLALIO;
 											// "xname=foo" loads qrcode "foo"; for other keys the
 											// first character is dropped, so "xhash=ab" loads type
 											// "hash" with "ab".
-											string[] parase = code.Split (new char[]{'='});
+											string[] parts = code.Split (new char[]{'='});
 											hasLoadAsset = true;
-											if (parase [0] == "xname") {
-												AppMan.I.LoadAsset("qrcode" ,parase[1],(int)TargetEntry.Enter_Scan);
+											if (parts [0] == "xname") {
+												AppMan.I.LoadAsset("qrcode" ,parts[1],(int)TargetEntry.Enter_Scan);
 											}else
 											{
-												AppMan.I.LoadAsset("" + parase [0].Substring (1, parase [0].Length - 1),parase[1],(int)TargetEntry.Enter_Scan);
+												AppMan.I.LoadAsset("" + parts [0].Substring (1, parts [0].Length - 1),parts[1],(int)TargetEntry.Enter_Scan);
 											}
-											Debug.LogError ("二维码加载" + "  " + parase [0].Substring (1, parase [0].Length - 1) + "=" + parase [1]);
+											Debug.LogError ("二维码加载" + "  " + parts [0].Substring (1, parts [0].Length - 1) + "=" + parts [1]);
 										}
 									}else if(!force)
 									{
 										Debug.LogError("被忽略的二维码");
-										providAudio = false;
+										provideAudio = false;
 									}
 									
 								}
 							}else{
 								
-								witdecode();
-								providAudio = false;
+								waitdecode();
+								provideAudio = false;
 							}
 							// Forced scans and ignored codes play no QR sound.
-							if(providAudio && !force)
+							if(provideAudio && !force)
 							AudioControl.I.mPlayOneShot(AudioControl.I.ding_QR);						
 						}
 					}
@@ -295,14 +295,14 @@ using ZENLALIO;
 				hasLoadAsset = false;
 			}
 			
-			IEnumerator IEwaitdecod()
+			IEnumerator IEwaitdecode()
 			{
 				// Cooldown between decodes.
 				yield return new WaitForSeconds(1.8f);
 				isDecoding = false;
 			}
-			void witdecode()
+			void waitdecode()
 			{
-				StartCoroutine(IEwaitdecod());
+				StartCoroutine(IEwaitdecode());
 			}
 		}

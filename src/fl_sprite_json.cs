@@ -20,7 +20,7 @@ public class fl_sprite_json : MonoBehaviour {
 	public bool enableScalse;
 	public float scalValue = 1f;
 	private float TextureWidth;
-	private float TextureHight;
+	private float TextureHeight;
 
 	//animation
 	public bool EnableUpdateAnimation;
@@ -75,7 +75,7 @@ public class fl_sprite_json : MonoBehaviour {
 		json = JSONObject.Parse(jsons.text);
 		
 		TextureWidth = (float)json.GetObject("meta").GetObject("size").GetNumber("w");
-		TextureHight = (float)json.GetObject("meta").GetObject("size").GetNumber("h");
+		TextureHeight = (float)json.GetObject("meta").GetObject("size").GetNumber("h");
 		FramCount = json.GetArray("frames").Length;
 
 		if(animateOnStart)
@@ -473,7 +473,7 @@ public class fl_sprite_json : MonoBehaviour {
 	}
 	
 	
-	public fl_sprite_json AnvancePlayAnimation (bool _playonce, int _startframe, int _startclip, bool _randomfps,  float _fps, bool _pingpong , bool _reverse, bool _randomframe, bool _radomclip)
+	public fl_sprite_json AnvancePlayAnimation (bool _playonce, int _startframe, int _startclip, bool _randomfps,  float _fps, bool _pingpong , bool _reverse, bool _randomframe, bool _randomclip)
 	{
 		// Any running timer is cancelled first so repeats never stack, and Update mode is switched
 		// off.
@@ -488,7 +488,7 @@ public class fl_sprite_json : MonoBehaviour {
 		pingpong = _pingpong;
 		reverse = _reverse;
 		randomframe = _randomframe;
-		randomclip = _radomclip;
+		randomclip = _randomclip;
 		
 		// fps is set before the clip, and the clip before the frame, because the frame range
 		// depends on the clip.
@@ -588,14 +588,14 @@ public class fl_sprite_json : MonoBehaviour {
 		
 		// The lower bound keeps the UV scale from reaching zero.
 		float frameSX = Mathf.Clamp((width / TextureWidth), 0.008f, 1);
-		float frameSY = Mathf.Clamp((height/ TextureHight), 0.008f, 1);
+		float frameSY = Mathf.Clamp((height/ TextureHeight), 0.008f, 1);
 		
 		Vector2 frameS = new Vector2(frameSX,frameSY);
 		
 		float frameOX = (x / TextureWidth); 
 		// Atlas y is measured from the top and UV y from the bottom. A 512-high texture with a
 		// frame at y 0, h 128 gives 1 - 128/512 = 0.75.
-		float frameOY = 1 - ((y + height) / TextureHight);
+		float frameOY = 1 - ((y + height) / TextureHeight);
 		
 		Vector2 frameO = new Vector2(frameOX, frameOY);
 		

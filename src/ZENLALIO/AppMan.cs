@@ -492,7 +492,7 @@ namespace ZENLALIO
             		
         }
 
-        public void LoadAsset(string scanKey,object scaneValue , int enter)
+        public void LoadAsset(string scanKey,object scanValue , int enter)
         {
 
         
@@ -540,7 +540,7 @@ namespace ZENLALIO
             postData.Add ("class","AssetsController");
 			postData.Add ("action", "scan");
 			// The scan key is supplied by the caller, so its name varies per scan type.
-			postData.Add (scanKey, scaneValue);
+			postData.Add (scanKey, scanValue);
             postData.Add ("appname", DB.appConfig.PublicAPPName);
 			postData.Add ("appid", DB.appConfig.appid);
 			postData.Add ("phone",UserActionControl.UserPhoneNum);
