@@ -51,8 +51,7 @@ public class CameraModControl : MonoBehaviour
 		ResetAction3D();
 	}
 	public void ResetAlltoDefalt(){
-		rts_Camera rs = L_CameraControl.GetComponent<rts_Camera>();
-		rs.lc = def3DLconfig;
+		L_CameraControl.GetComponent<rts_Camera>().lc = def3DLconfig;
 		mStaticVar.nowLcamConfig = def3DLconfig;
 		L_CameraRoot.localPosition = def3DLconfig.RootPos;
 		L_CameraRoot.localEulerAngles = new Vector3(0, def3DLconfig.RotY,0);

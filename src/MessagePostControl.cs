@@ -84,9 +84,7 @@ public partial class MessagePostControl : MonoBehaviour {
 		}
 	}
 	public void MessageButtonAction(){
-		// The non-short-circuit & still evaluates both sides, which is harmless here since
-		// comparing null to Empty does not throw.
-		if(!(link == null)& link !=string.Empty){
+		if(link != null && link != string.Empty){
 			VuforiaScanner.I.Scaned(link, true,true);
 		}
 		if(temua!= null){
@@ -100,7 +98,7 @@ public partial class MessagePostControl : MonoBehaviour {
 		if(att != null){
 
 			PostMessage(att,ua);
-			return true;;
+			return true;
 		}
 		return false;
 	}
@@ -109,8 +107,7 @@ public partial class MessagePostControl : MonoBehaviour {
 		string jsonString;
 		// A message file on disk overrides the built-in text asset.
 		if(mStaticVar.SystemMessagePath != null && File.Exists(mStaticVar.SystemMessagePath)){
-			string localmessagepath = mStaticVar.SystemMessagePath;
-			jsonString = File.ReadAllText(localmessagepath, System.Text.Encoding.UTF8);
+			jsonString = File.ReadAllText(mStaticVar.SystemMessagePath, System.Text.Encoding.UTF8);
 		}else{
 			jsonString = messagetext.text;
 		}
@@ -120,11 +117,7 @@ public partial class MessagePostControl : MonoBehaviour {
 		
 
 		if(root.ContainsKey(key)){
-			Boomlagoon.JSON.JSONObject jo = root.GetObject (key);
-			MessageAttributes ma = new MessageAttributes(jo);
-			
-			
-			return ma;
+			return new MessageAttributes(root.GetObject (key));
 		}
 		// Returns null for an unknown key, so PostSystemMessage reports false.
 		return null;

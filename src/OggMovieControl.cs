@@ -83,7 +83,6 @@ public class OggMovieControl : MonoBehaviour
 		string videoPath = string.Empty;
 		string audioPath = string.Empty;
 	
-		int loop = ma.attributes.loop;
 		int playMod = ma.attributes.playmod;
 
 
@@ -115,7 +114,7 @@ public class OggMovieControl : MonoBehaviour
 
 
 			m_movieTexture.Path = videoPath.Replace("\\","/");
-			m_movieTexture.LoopCount = loop;
+			m_movieTexture.LoopCount = ma.attributes.loop;
 			// An empty audio path means a silent video, so the clip is cleared before playing.
 			if (audioPath != string.Empty) {
 				StartCoroutine (IEPlayMovie (audioPath.Replace ("\\", "/"), playcallback));

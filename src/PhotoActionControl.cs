@@ -35,8 +35,7 @@ public class PhotoActionControl : MonoBehaviour
     void Awake()
     {
         photoPath = Application.persistentDataPath;
-        string className = "com.syderel.cloudcard.UnityPlugin";
-        AndroidJavaClass cls = new AndroidJavaClass(className);
+        AndroidJavaClass cls = new AndroidJavaClass("com.syderel.cloudcard.UnityPlugin");
         cls.CallStatic("CreatArPath", new object[] {"_ARPhoto",this.transform.name});
     }
 
@@ -95,7 +94,7 @@ public class PhotoActionControl : MonoBehaviour
         // or stale frame.
         yield return new WaitForEndOfFrame();
         Texture2D photoTex = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        photoTex.ReadPixels(new Rect(0, 0, Screen.width*1f, Screen.height*1f), 0, 0);
+        photoTex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         photoTex.Apply();
         yield return photoTex;
 
@@ -145,8 +144,7 @@ public class PhotoActionControl : MonoBehaviour
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string cls = "com.syderel.cloudcard.UnityPlugin";
-        AndroidJavaClass jo = new AndroidJavaClass(cls);
+        AndroidJavaClass jo = new AndroidJavaClass("com.syderel.cloudcard.UnityPlugin");
         jo.CallStatic("openphoto", activity, nowPhotoPath);
     }
 

@@ -62,10 +62,10 @@ public class UDPClientControl : MonoBehaviour
         newsock.Bind(ip);
 
         IPEndPoint sender = new IPEndPoint(IPAddress.Any, 0);
-        Remote = (EndPoint)(sender);
+        Remote = sender;
 
         //启动新的线程接收数据
-        rcv = new Thread(new ThreadStart(RecTread));
+        rcv = new Thread(RecTread);
         rcv.Start();
 
     }
@@ -150,9 +150,8 @@ public class UDPClientControl : MonoBehaviour
         try
         {
             IPEndPoint point = new IPEndPoint(IPAddress.Parse(ip), port);
-            EndPoint point2 = (EndPoint)(point);
             //发送
-            newsock.SendTo(bk, bk.Length, SocketFlags.None, point2);
+            newsock.SendTo(bk, bk.Length, SocketFlags.None, point);
             sendmark = 0;
         }
         catch

@@ -314,9 +314,9 @@ public class UniWebControl : MonoBehaviour
         int delIndex;
         if (message.args.ContainsKey("xdelete") && int.TryParse(message.args["xdelete"], out delIndex))
         {
-            ZENLALIO.Assets.AssetManager.I.DeletePackage(delIndex, new ZENLALIO.Assets.Operates.CompletedCallback(dex => {
+            ZENLALIO.Assets.AssetManager.I.DeletePackage(delIndex, dex => {
                 string js = ZENLALIO.Assets.AssetManager.I.GetCachedPackages();
-                EvalJSFunction("DelComplete", js); }));
+                EvalJSFunction("DelComplete", js); });
         }
 
         //刷新webview

@@ -22,8 +22,7 @@ public class VolActionControl : MonoBehaviour {
 
     public void SoundVolTo(float vol, float t)
     {
-        AudioSource[] aa = BundleRoot.GetComponentsInChildren<AudioSource>();
-        foreach (var item in aa)
+        foreach (var item in BundleRoot.GetComponentsInChildren<AudioSource>())
         {
             item.DOFade(vol, t);
         }

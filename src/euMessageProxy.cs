@@ -9,7 +9,7 @@ public class euMessageProxy : MonoBehaviour {
     public string Buttonlink;
     public void PostMessage(string str) {
         // An empty link is passed as null, which means no link.
-        MessagePostControl.I.PostString(str,staytime,new UnityAction(MessageAction),Buttonlink == string.Empty ? null : Buttonlink);
+        MessagePostControl.I.PostString(str,staytime,MessageAction,Buttonlink == string.Empty ? null : Buttonlink);
     }
     void MessageAction() {
         messageButtonAction.Invoke();

@@ -421,21 +421,18 @@ public class euTransfInfo{
         // no writable world scale.
         float[ ] tt= {tr.position.x , tr.position.y ,tr.position.z , tr.eulerAngles.x ,tr.eulerAngles.y ,tr.eulerAngles.z ,  
             tr.localScale.x ,  tr.localScale.y , tr.localScale.z}  ;   
-        euTransfInfo eutr = new euTransfInfo(tt);
-        return eutr;
+        return new euTransfInfo(tt);
     }
     
     public static euTransfInfo GetLocaleuTransfInfo(Transform tr){
         float[ ] tt= { tr.localPosition.x , tr.localPosition.y ,tr.localPosition.z , tr.localEulerAngles.x ,tr.localEulerAngles.y ,tr.localEulerAngles.z ,  
             tr.localScale.x ,  tr.localScale.y , tr.localScale.z}  ;   
-        euTransfInfo eutr = new euTransfInfo(tt);
-        return eutr;
+        return new euTransfInfo(tt);
     }
     
     public static euTransfInfo GetZeroTransfInfo(){
         // The identity transform: position 0, rotation 0, scale 1 on every axis.
         float[ ] tt= {0 , 0 ,0 , 0 ,0 ,0 , 1 , 1 , 1 }  ;   
-        euTransfInfo eutr = new euTransfInfo(tt);
-        return eutr;
+        return new euTransfInfo(tt);
     }
 }

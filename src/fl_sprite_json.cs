@@ -121,7 +121,7 @@ public class fl_sprite_json : MonoBehaviour {
 			{
 				startclip = Random.Range(0,clips.Count);
 			}else{
-				startclip  = (int) Mathf.Clamp(startclip, 0, clips.Count-1);
+				startclip  = Mathf.Clamp(startclip, 0, clips.Count-1);
 			}
 			contmax = (int) Mathf.Clamp(clips[startclip].y+1, 0, FramCount);
 			contmin = (int) clips[startclip].x;
@@ -200,7 +200,7 @@ public class fl_sprite_json : MonoBehaviour {
 			// The int Random.Range excludes its max, so this stays within [contmin, contmax).
 			index = Random.Range(contmin,contmax);
 		}else{
-			index = (int)Mathf.Clamp(startframe, contmin, contmax - 1);
+			index = Mathf.Clamp(startframe, contmin, contmax - 1);
 		}
 	}
 	
@@ -225,7 +225,7 @@ public class fl_sprite_json : MonoBehaviour {
 			newindex = index;
 		}else{
 			// changeindex is set from outside to scrub frames and is kept inside the clip.
-			changeindex = Mathf.Clamp(changeindex, (float)contmin, ((float)contmax)-1);
+			changeindex = Mathf.Clamp(changeindex, contmin, contmax-1);
 			index = (int)changeindex;
 			newindex = index;
 		}

@@ -497,7 +497,6 @@ namespace ZENLALIO
 
         
             if (addObj == true) {
-                    addObj = true;
 				if (euUIControl.I != null && mStaticVar.Now3DActionObjsList.Count>0) {
 					euUIControl.I.enShowActonButtons (false);
 				}
@@ -534,8 +533,6 @@ namespace ZENLALIO
             // Stored here because completedHandler reads it to decide visibility.
             enterMode = enter;                  
 
-            AssetManager aM = assetManager;
-
             Hashtable postData = new Hashtable ();
             postData.Add ("class","AssetsController");
 			postData.Add ("action", "scan");
@@ -549,12 +546,12 @@ namespace ZENLALIO
 			postData.Add ("enter",enter);
 			postData.Add ("iora",StringHelper.AddPlatformFlag(string.Empty));
 			postData.Add ("startuptime",Time.realtimeSinceStartup);                   
-            aM.InstantiatePackageW (postData, completedHandler,progressHandler, progressfaild);
+            assetManager.InstantiatePackageW (postData, completedHandler,progressHandler, progressfaild);
         }
 
         void completedHandler(object asset)
         {
-            AssetPackage ap = (asset as AssetPackage);
+            AssetPackage ap = asset as AssetPackage;
 
 
             Logger.w("dex:{0} hash:{1} name:{2} bundle:{3} web:{4} notice:{5} movie:{6} enterMode:{7}",ap.dex,ap.hash,ap.name,ap.bundles.Count,ap.webs.Count,ap.notices.Count,ap.movies.Count,enterMode);            

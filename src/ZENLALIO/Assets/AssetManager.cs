@@ -365,16 +365,13 @@ namespace ZENLALIO.Assets
 
 		public MovieAsset GetMovieAssetByindex(int movieDex)
 		{
-			MovieAsset ma = null;
 			if(currentPackage == null || currentPackage.movies.Count == 0 ||
 			   movieDex >= currentPackage.movies.Count)
 			{
 				return null;
 			}
 			
-			ma = currentPackage.movies[movieDex];
-
-			return ma;
+			return currentPackage.movies[movieDex];
 		}
 
 
@@ -508,8 +505,7 @@ namespace ZENLALIO.Assets
 				assetDataArray.Add(new JSONValue(assetData));
 			}
 
-			string json = assetDataArray.ToString();
-			return json;
+			return assetDataArray.ToString();
 		}
 	}
 }
