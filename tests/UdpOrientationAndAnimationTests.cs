@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-public class EngineJobTests
+public class UdpOrientationAndAnimationTests
 {
 	[Fact]
 	public void UdpReceivesOnTheMainThreadAndSendsWithOneRetry()
