@@ -136,15 +136,15 @@ public class AdvanceAniTexrute : MonoBehaviour {
     }
 
     public void playClip(int clipnum) {
-        AnvancePlayAnimation(playonce, startframe, clipnum, randomfps, fps, pingpong, reverse, randomframe, randomclip);
+        AdvancePlayAnimation(playonce, startframe, clipnum, randomfps, fps, pingpong, reverse, randomframe, randomclip);
     }
 
     public void playAnimation()
     {
-		AnvancePlayAnimation(playonce,startframe,startclip,randomfps,fps,pingpong,reverse,randomframe,randomclip);
+		AdvancePlayAnimation(playonce,startframe,startclip,randomfps,fps,pingpong,reverse,randomframe,randomclip);
 		
     }
-    public void AnvancePlayAnimation(bool _playonce,int _startframe,int _startclip
+    public void AdvancePlayAnimation(bool _playonce,int _startframe,int _startclip
 		,bool _randomfps,float _fps,bool _pingpong,bool _reverse
 		,bool _randomframe,bool _randomclip)
 

@@ -24,7 +24,7 @@ public class AppModControl : MonoBehaviour
 
 
 	/// <summary>
-	/// Because ignor is true, the switch in ChangeAppModTo is skipped; only the sound, camera and
+	/// Because ignore is true, the switch in ChangeAppModTo is skipped; only the sound, camera and
 	/// interface updates of ChangeAppModMark run again.
 	/// </summary>
 	public void ResetAppMod()
@@ -87,7 +87,7 @@ public class AppModControl : MonoBehaviour
 		}
 	}
 	
-	public bool ChangeAppModMark(mStaticVar.AppMod appmod, bool ignor = false)
+	public bool ChangeAppModMark(mStaticVar.AppMod appmod, bool ignore = false)
 	{
 		// Every mode request cancels a pending scan timeout; only Scan starts a new one.
 		CancelInvoke("BackToMain");
@@ -139,9 +139,9 @@ public class AppModControl : MonoBehaviour
 			CameraModControl.I.ToPPosCam(false);
 		}
 		
-		// The mode is recorded only if it differs, ignor is false and it was not blocked above.
+		// The mode is recorded only if it differs, ignore is false and it was not blocked above.
 		// The result tells ChangeAppModTo whether to run its switch.
-		if(!ignor && mStaticVar.NowAppMod != appmod && !dontChange)
+		if(!ignore && mStaticVar.NowAppMod != appmod && !dontChange)
 		{
 			mStaticVar.LastAppMod = mStaticVar.NowAppMod;			
 			mStaticVar.NowAppMod = appmod;
@@ -210,11 +210,11 @@ public class AppModControl : MonoBehaviour
 	}
 	
 	
-	public void ChangeAppModTo(mStaticVar.AppMod appmod,bool ignor = false, bool ForceChange = false)
+	public void ChangeAppModTo(mStaticVar.AppMod appmod,bool ignore = false, bool ForceChange = false)
 	{
 		// ForceChange runs the mode setup even when nothing was recorded, such as when the same
 		// mode is requested again.
-		if(ChangeAppModMark(appmod,ignor) || ForceChange)
+		if(ChangeAppModMark(appmod,ignore) || ForceChange)
 		{
 			// Content is shown by default; Scan and MainMenu hide it again below.
 			ContentManager.I.ShowObject(true);

@@ -99,9 +99,9 @@ public class UniWebControl : MonoBehaviour
         OpenWeb(url);
     }
 
-    public void OpenURLAtrr(ZENLALIO.VO.Attributes.URLAttributes urlatrr)
+    public void OpenURLAttr(ZENLALIO.VO.Attributes.URLAttributes urlattr)
     {
-        OpenWeb(urlatrr.url);
+        OpenWeb(urlattr.url);
     }
 
     public void OpenWeb(string url, bool webui = false)

@@ -314,14 +314,14 @@ public class fl_sprite_json : MonoBehaviour {
 	public void PlayForward ()
 	{
 		if (index < contmax) {
-			AnvancePlayAnimation(playonce, index, startclip, randomfps, fps, pingpong, false, randomframe, randomclip);
+			AdvancePlayAnimation(playonce, index, startclip, randomfps, fps, pingpong, false, randomframe, randomclip);
 		}
 	}
 	
 	public void PlayForward (int _startclip)
 	{
 		if (index < contmax) {
-			AnvancePlayAnimation(playonce, index, _startclip, randomfps, fps, pingpong, false, randomframe, randomclip);
+			AdvancePlayAnimation(playonce, index, _startclip, randomfps, fps, pingpong, false, randomframe, randomclip);
 		}
 	}
 	
@@ -348,14 +348,14 @@ public class fl_sprite_json : MonoBehaviour {
 		// After forward play, index already sits one past the frame on screen, so backward starts
 		// from that frame.
 		if (index - 1 > contmin) {
-			AnvancePlayAnimation(playonce, index - 1, startclip, randomfps, fps, pingpong, true, randomframe, randomclip);
+			AdvancePlayAnimation(playonce, index - 1, startclip, randomfps, fps, pingpong, true, randomframe, randomclip);
 		}
 	}
 	
 	public void PlayBackward (int _startclip)
 	{
 		if (index - 1 > contmin) {
-			AnvancePlayAnimation(playonce, index - 1, _startclip, randomfps, fps, pingpong, true, randomframe, randomclip);
+			AdvancePlayAnimation(playonce, index - 1, _startclip, randomfps, fps, pingpong, true, randomframe, randomclip);
 		}
 	}
 	
@@ -461,7 +461,7 @@ public class fl_sprite_json : MonoBehaviour {
 	
 	public fl_sprite_json mePlayAnimation ()
 	{
-		AnvancePlayAnimation( playonce, startframe, startclip, randomfps,  fps, pingpong, reverse, randomframe, randomclip);
+		AdvancePlayAnimation( playonce, startframe, startclip, randomfps,  fps, pingpong, reverse, randomframe, randomclip);
 		return this;
 	}
 	
@@ -469,11 +469,11 @@ public class fl_sprite_json : MonoBehaviour {
 	
 	public void playAnimation ()
 	{
-		AnvancePlayAnimation(playonce, startframe, startclip, randomfps, fps, pingpong, reverse, randomframe, randomclip);
+		AdvancePlayAnimation(playonce, startframe, startclip, randomfps, fps, pingpong, reverse, randomframe, randomclip);
 	}
 	
 	
-	public fl_sprite_json AnvancePlayAnimation (bool _playonce, int _startframe, int _startclip, bool _randomfps,  float _fps, bool _pingpong , bool _reverse, bool _randomframe, bool _randomclip)
+	public fl_sprite_json AdvancePlayAnimation (bool _playonce, int _startframe, int _startclip, bool _randomfps,  float _fps, bool _pingpong , bool _reverse, bool _randomframe, bool _randomclip)
 	{
 		// Any running timer is cancelled first so repeats never stack, and Update mode is switched
 		// off.

@@ -144,9 +144,9 @@ public class UdpOrientationAndAnimationTests
 			Assert.Equal(new[] { V(0, .5f), V(.5f, .5f), V(0, 0), V(.5f, 0) }, Play(am, atlas.mOnFinishedEvent, atlas.RePlay));
 			// A start frame past the clip starts at its last frame; a looping backward play wraps
 			// from the first frame to the last (frame 3's backward event stops it there).
-			Assert.Equal(new[] { V(.5f, 0) }, Play(am, atlas.mOnFinishedEvent, () => atlas.AnvancePlayAnimation(true, 9, 1, false, 10, false, false, false, false)));
+			Assert.Equal(new[] { V(.5f, 0) }, Play(am, atlas.mOnFinishedEvent, () => atlas.AdvancePlayAnimation(true, 9, 1, false, 10, false, false, false, false)));
 			atlas.meOnBackwardFrame(atlas.stopAnimation, 3);
-			Assert.Equal(new[] { V(0, 0), V(.5f, .5f), V(0, .5f), V(.5f, 0) }, Play(am, atlas.mOnBackwardFrameEvent, () => atlas.AnvancePlayAnimation(false, 2, 1, false, 10, false, true, false, false)));
+			Assert.Equal(new[] { V(0, 0), V(.5f, .5f), V(0, .5f), V(.5f, 0) }, Play(am, atlas.mOnBackwardFrameEvent, () => atlas.AdvancePlayAnimation(false, 2, 1, false, 10, false, true, false, false)));
 
 			// Flow map: phase 1 runs at speed, phase 2 half a phase ahead, z the blend weight.
 			var flowObj = new GameObject("flow");

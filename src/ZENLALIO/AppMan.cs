@@ -238,9 +238,9 @@ namespace ZENLALIO
 
 
 
-        public void SetAppname(string na , bool refresh)
+        public void SetAppname(string appname , bool refresh)
         {   
-            new AppConfig().SetAPPNAME (na, refresh);
+            new AppConfig().SetAPPNAME (appname, refresh);
         }
 
         public void faile(string error)

@@ -189,7 +189,7 @@ namespace ZENLALIO.Assets
 				}else if(na.web != null){
 					InstantiateWeb(na.web);
 				}else if(na.url != null && na.url.url != null){
-					UniWebControl.I.OpenURLAtrr(na.url);
+					UniWebControl.I.OpenURLAttr(na.url);
 				}
 			}
 		}
@@ -203,7 +203,7 @@ namespace ZENLALIO.Assets
 			}else if(na.web != null){
 				InstantiateWeb(na.web);
 			}else if(na.url != null && na.url.url != null){
-				UniWebControl.I.OpenURLAtrr(na.url);
+				UniWebControl.I.OpenURLAttr(na.url);
 			}
 		}
 
