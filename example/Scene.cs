@@ -125,7 +125,7 @@ public static class Scene
 		vuforiaControl.videoBackground = new MonoBehaviour[] { background };
 		app.AddComponent<AppModControl>();
 		app.AddComponent<ScanModControl>();
-		app.AddComponent<UniWebControl>().xdoactionAllowed = new[] { "AppMan,StartGPS", "AppMan,StopGPS" };
+		app.AddComponent<UniWebControl>().xdoactionAllowed = new[] { "AppMan,StartGPS", "AppMan,StopGPS", "AppMan,UpdateAPP", "AppMan,LoadMessage", "AppMan,SendUIMessage" };
 		app.AddComponent<UDPClientControl>();
 		app.AddComponent<ScreenOrientControl>();
 		app.AddComponent<ShareActionControl>();

@@ -46,6 +46,8 @@ public class StartTests
 			app.Restart();
 			Assert.True(app.RunUntilLogged("JS: UpdateApp("));
 			Assert.False(app.Logged("OpenURL:"));
+			app.Web("uniwebview://?xdoaction=AppMan,UpdateAPP"); // the page's answer: the apk opens in the web view
+			Assert.True(app.RunUntilLogged("JS: OpenWeb({\"url\":\"" + app.Base + "/files/app.apk?xDeviceInfo="));
 
 			string json = Path.Combine(app.GatewayData, "gateway.json");
 			File.WriteAllText(json, File.ReadAllText(json).Replace("\"version\": \"1.1\"", "\"version\": \"1.0\""));
